@@ -1,0 +1,17 @@
+using System.Collections;
+using System.Collections.Generic;
+using BlastEngine;
+using UnityEngine;
+using MidaVel.Plugin.Backend;
+
+namespace GameCore
+{
+    public class RemoveBasic : Reaction
+    {
+        public BlastEventCollection destroyedEvents = new BlastEventCollection();
+        public override IEnumerator DoExecute(IBoardView boardView)
+        {
+            yield return TileMorphHelper.MorphAsSingles(destroyedEvents, boardView);
+        }
+    }
+}

@@ -1,0 +1,32 @@
+using Logic.Events;
+using Logic.Unity;
+using MidaVel.Plugin.Backend;
+using PVBackendLogic.Interfaces;
+using UnityEngine;
+using UnityEngine.Serialization;
+
+[RequireComponent(typeof(Animator))]
+public class LoadingAnimationController : MonoBehaviour
+{
+    [SerializeField] protected Animator anim;
+    public string loadingTrigger = "loading";
+
+    private void Start()
+    {
+        Notifications.Instance.Register("LoadingIsDone", isLoadingDone);
+        anim.SetTrigger(loadingTrigger);
+    }
+    
+    private void OnDisable()
+    {
+        Notifications.Instance.Unregister("LoadingIsDone", isLoadingDone);
+    }
+
+    private void isLoadingDone(object payload)
+    {
+        if (anim.gameObject != null)
+        {
+            anim.gameObject.SetActive(false);
+        }
+    }
+}

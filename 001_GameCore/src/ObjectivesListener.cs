@@ -1,0 +1,14 @@
+using UnityEngine;
+using GameCore;
+
+
+public class ObjectivesListener : MonoBehaviour {
+	void Start () {
+		
+	}
+	
+
+	void Update () {
+		
+	}
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Subclass of BaseDraggable with no members of its own.
+/// </summary>
+public class ParallaxDragger : BaseDraggable
+{
+}

@@ -1,0 +1,5 @@
+using System;
+using UnityEngine;
+
+[AttributeUsage(AttributeTargets.Field)]
+public class DrawSortingLayer : PropertyAttribute { }

@@ -1,0 +1,11 @@
+namespace MidaVel.Interface
+{
+	public enum AuthenticationMethod
+	{
+		NONE,
+		NewUser,
+		ExistingUser,
+		LoginAtStart,
+		LoginAborted
+	}
+}

@@ -1,0 +1,10 @@
+namespace MidaVel.PopupMediator
+{
+	public enum PopupAnimationType
+	{
+		InFromTop,
+		InFromBottom,
+		OutToTop,
+		OutToBottom
+	}
+}

@@ -1,0 +1,4 @@
+namespace MidaVel.PopupMediator
+{
+	public delegate void PopupEventDelegate(PopupEventType popupEventType, Popup popup);
+}

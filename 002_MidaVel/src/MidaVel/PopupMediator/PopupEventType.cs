@@ -1,0 +1,9 @@
+namespace MidaVel.PopupMediator
+{
+	public enum PopupEventType
+	{
+		OnOpenPopup,
+		OnClosePopup,
+		OnClosedPopup
+	}
+}
