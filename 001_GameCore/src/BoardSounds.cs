@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using GameCore;
-using GameCore.BlastEngine;
+using static GameCore.BlastEngine;
 using UnityEngine;
 
 public static class BoardSounds

@@ -1,6 +1,6 @@
 using UnityEngine;
 using GameCore;
-using GameCore.BlastEngine;
+using static GameCore.BlastEngine;
 using GameCore.Tutorial;
 using UnityEngine.UI;
 using MidaVel.Plugin.Backend;

@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using GameCore;
 using UnityEngine;
+using static UnityEngine.Object;
 using MidaVel.Plugin.Backend;
 
 public class BoosterWreckingBall : Reaction {

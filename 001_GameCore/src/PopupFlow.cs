@@ -115,7 +115,7 @@ public class PopupFlow
      */
     void OnPopupClosed(object payload)
     {
-        var @params = (PopupMediator.ClosePopupParameters)payload;
+        var @params = (MidaVel.PopupMediator.ClosePopupParameters)payload;
 
         if (currentIdx < 0 || currentIdx >= flowNodes.Count)
         {
@@ -144,7 +144,7 @@ public class PopupFlow
                     // once per consecutive skip.
                     if (!node.PreOpenCondition())
                     {
-                        OnPopupClosed(new PopupMediator.ClosePopupParameters
+                        OnPopupClosed(new MidaVel.PopupMediator.ClosePopupParameters
                         {
                             PopupName = node.PopupName
                         });

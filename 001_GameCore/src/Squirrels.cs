@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using MidaVel.Plugin.Backend;
-using GameCore.BlastEngine;
+using static GameCore.BlastEngine;
 using GameCore;
 
 public class Squirrels : MonoBehaviour

@@ -229,12 +229,13 @@ namespace StandIn
             made?.Add(g);
         }
 
+        // Adds the component to the object; a RectTransform takes the place of the plain Transform.
         internal static void Attach(GameObject g, Component c)
         {
             c.go = g;
-            if (c is Transform t && g.tf != null)
+            var old = g.tf;
+            if (c is Transform t && old != null)
             {
-                var old = g.tf;
                 t.parentTf = old.parentTf;
                 if (old.parentTf != null)
                     old.parentTf.children[old.parentTf.children.IndexOf(old)] = t;
@@ -248,6 +249,8 @@ namespace StandIn
                 old.destroyed = true;
                 return;
             }
+            if (c is Transform first)
+                g.tf = first;
             g.components.Add(c);
             if (c is MonoBehaviour b)
                 behaviours.Add(b);

@@ -108,8 +108,7 @@ namespace UnityEngine
         {
             this.name = name;
             Host.Register(this);
-            tf = new Transform();
-            Host.Attach(this, tf);
+            Host.Attach(this, new Transform());
         }
 
         public string tag { get; set; } = "Untagged";

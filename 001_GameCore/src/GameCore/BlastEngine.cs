@@ -28,7 +28,10 @@ namespace GameCore
             drill,
             undo,
             shuffle,
-            max
+            spawn,
+            inspector,
+            max,
+            nothing = none
         }
 
         [StructLayout(LayoutKind.Sequential, Pack = 1)]

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BlastEngine;
+using static GameCore.BlastEngine;
 using UnityEngine;
 
 namespace GameCore
@@ -177,8 +177,8 @@ namespace GameCore
                     {
                         if (EngineUtility.IsPoopMorph(eventsToSort[i][j]))
                         {
-							var fallEnds = eventsToSort[i].FindAll(x => x.type == (uint)EventType.FALL_END),
-							    poops = eventsToSort[i].FindAll(x => x.type == (uint)EventType.MORPH);
+							var fallEnds = eventsToSort[i].FindAll(x => x.type == (uint)EventType.FALL_END);
+							var poops = eventsToSort[i].FindAll(x => x.type == (uint)EventType.MORPH);
 
 							eventsOutList.Add(new BlastEventCollection{ eventsOut = eventsCollection, typeOf = TranslatedEventType.FallInside, triggerIdx = (int)fallEnds [0].changed_by_idx });
 							eventsOutList.Add (new BlastEventCollection{ eventsOut = poops, typeOf = TranslatedEventType.DestroyMidFall, triggerIdx = (int)poops [0].changed_by_idx });

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using BlastEngine;
+using static GameCore.BlastEngine;
 using UnityEngine;
 
 namespace GameCore

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using BlastEngine;
+using static GameCore.BlastEngine;
 using System.Linq;
 using UnityEngine;
 using System;
@@ -386,8 +386,8 @@ namespace GameCore
                 {
 
                     CollectedTile newTile = new CollectedTile();
-                    newTile.tile = boardData.tiles[upIndex];
-                    newTile.tileCover = boardData.tileCovers[upIndex];
+                    newTile.tile = (Piece)boardData.tiles[upIndex];
+                    newTile.tileCover = (Piece)boardData.tileCovers[upIndex];
 
                     tiles.Add(newTile);
                     upIndex -= boardData.level.width;

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using BlastEngine;
+using static GameCore.BlastEngine;
 using System;
 
 namespace GameCore

@@ -1,7 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
-using BlastEngine;
+using static GameCore.BlastEngine;
 using UnityEngine;
+using static UnityEngine.Object;
 
 namespace GameCore
 {

@@ -1,8 +1,9 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using BlastEngine;
+using static GameCore.BlastEngine;
 using UnityEngine;
+using static UnityEngine.Object;
 
 namespace GameCore
 {

@@ -1,6 +1,6 @@
 using System.Collections;
 using CoreUtilities;
-using GameCore.BlastEngine;
+using static GameCore.BlastEngine;
 using UnityEngine;
 
 namespace GameCore

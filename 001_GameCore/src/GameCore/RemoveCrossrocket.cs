@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using GameCore.BlastEngine;
+using static GameCore.BlastEngine;
 
 namespace GameCore
 {

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using GameCore.BlastEngine;
+using static GameCore.BlastEngine;
 using UnityEngine;
 
 namespace GameCore

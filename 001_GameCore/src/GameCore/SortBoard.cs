@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using BlastEngine;
+using static GameCore.BlastEngine;
 using UnityEngine;
 
 namespace GameCore

@@ -1,5 +1,5 @@
 using System;
-using BlastEngine;
+using static GameCore.BlastEngine;
 using MidaVel.Plugin.Backend;
 using Array = System.Array;
 using Debug = UnityEngine.Debug;

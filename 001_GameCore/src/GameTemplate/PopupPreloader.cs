@@ -21,7 +21,7 @@ namespace GameTemplate
 			for (int i = 0; i < preloadedPopups.Length; i++)
 			{
 				var popupName = preloadedPopups[i];
-				PopupMediator.PopupMediator.Instance.LoadPopup(popupName);
+				MidaVel.PopupMediator.PopupMediator.Instance.LoadPopup(popupName);
 				yield return null;
 			}
 

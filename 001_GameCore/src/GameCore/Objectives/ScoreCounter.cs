@@ -1,4 +1,4 @@
-using BlastEngine;
+using static GameCore.BlastEngine;
 using System.Linq;
 using UnityEngine;
 

@@ -1,5 +1,5 @@
 using System;
-using BlastEngine;
+using static GameCore.BlastEngine;
 
 namespace GameCore.Tutorial
 {

@@ -1,5 +1,5 @@
 using System.Collections;
-using BlastEngine;
+using static GameCore.BlastEngine;
 using Logic.Events;
 using MidaVel.Plugin.Backend;
 using PVBackendLogic.Interfaces;

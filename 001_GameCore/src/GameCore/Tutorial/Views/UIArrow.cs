@@ -1,4 +1,4 @@
-using BlastEngine;
+using static GameCore.BlastEngine;
 using MidaVel.Plugin.Backend;
 using UnityEngine;
 

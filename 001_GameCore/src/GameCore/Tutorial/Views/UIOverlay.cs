@@ -1,4 +1,4 @@
-using BlastEngine;
+using static GameCore.BlastEngine;
 using GameCore.Tutorial;
 using MidaVel.Plugin.Backend;
 using PVBackendLogic.Interfaces;

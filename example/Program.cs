@@ -1,0 +1,49 @@
+// The start: plays Unity's player. It registers the scene builders, then runs game time on the commands read from standard input.
+using System;
+using System.Globalization;
+using System.IO;
+using StandIn;
+
+static class Program
+{
+    static void Main()
+    {
+        Host.Echo = false;
+        Host.DataFolder = Path.Combine(AppContext.BaseDirectory, "Resources");
+        var data = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
+        Host.PersistentDataPath = string.IsNullOrEmpty(data)
+            ? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Game") : data;
+        // Scene and popup builders are registered here, then the first scene is made.
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0)
+                continue;
+            switch (words[0])
+            {
+                case "quit":
+                    Host.Quit();
+                    Print();
+                    return;
+                case "wait":
+                    Host.Run(words.Length > 1 ? float.Parse(words[1], CultureInfo.InvariantCulture) : 1f);
+                    break;
+                default:
+                    Console.WriteLine("commands: wait <seconds>, quit");
+                    continue;
+            }
+            Print();
+            if (Host.QuitRequested)
+                return;
+        }
+    }
+
+    // Prints what the game logged since the last command, then the game time.
+    static void Print()
+    {
+        foreach (var logged in Host.TakeLog())
+            Console.WriteLine(logged);
+        Console.WriteLine("[" + UnityEngine.Time.time.ToString("F2", CultureInfo.InvariantCulture) + " s]");
+    }
+}
