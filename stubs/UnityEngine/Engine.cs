@@ -69,7 +69,8 @@ namespace UnityEngine
         public delegate void LowMemoryCallback();
 
         public static event LogCallback logMessageReceivedThreaded;
-        public static event LowMemoryCallback lowMemory;
+        // Never raised: the host has no memory pressure.
+        public static event LowMemoryCallback lowMemory { add { } remove { } }
 
         public static string persistentDataPath { get { return Host.PersistentDataPath; } }
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
@@ -98,7 +99,6 @@ namespace UnityEngine
         internal static void ClearEvents()
         {
             logMessageReceivedThreaded = null;
-            lowMemory = null;
         }
     }
 

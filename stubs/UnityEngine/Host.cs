@@ -450,6 +450,9 @@ namespace StandIn
                 if (co.stack.Count == 0)
                 {
                     co.done = true;
+                    foreach (var waiting in coroutines.ToArray())
+                        if (!waiting.done && waiting.wait == co)
+                            Advance(waiting);
                     return;
                 }
                 var top = co.stack.Peek();
@@ -652,7 +655,7 @@ namespace StandIn
                     continue;
                 bool stub = t.Assembly == typeof(Host).Assembly;
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!f.IsNotSerialized && (stub || !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), false))))
+                    if ((f.Attributes & FieldAttributes.NotSerialized) == 0 && (stub || !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), false))))
                         yield return f;
             }
         }
@@ -704,7 +707,7 @@ namespace StandIn
 
         static bool IsSerializable(Type t)
         {
-            return t.IsSerializable && t.IsClass && !t.IsAbstract && !typeof(Delegate).IsAssignableFrom(t)
+            return (t.Attributes & TypeAttributes.Serializable) != 0 && t.IsClass && !t.IsAbstract && !typeof(Delegate).IsAssignableFrom(t)
                 && !t.FullName.StartsWith("System.") && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null;
         }
 
