@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text.Json;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -328,7 +329,7 @@ namespace StandIn
         internal static void DimensionsChanged(RectTransform r)
         {
             if (r.go != null && r.gameObject.activeInHierarchy)
-                Walk(r.gameObject, g => { foreach (var b in g.components.OfType<MonoBehaviour>().ToArray()) Send(b, "OnRectTransformDimensionsChange"); });
+                Walk(r.gameObject, g => { foreach (var b in g.components.OfType<MonoBehaviour>().ToArray()) if (g.activeInHierarchy) Send(b, "OnRectTransformDimensionsChange"); });
         }
 
         internal static void Destroy(Object o)
@@ -767,7 +768,7 @@ namespace StandIn
             {
                 if (t.IsAbstract || typeof(ScriptableObject).IsAssignableFrom(t))
                     return null;
-                var asset = (Object)Activator.CreateInstance(t, true);
+                var asset = NewAsset(t);
                 asset.name = name;
                 return asset;
             }
@@ -778,6 +779,13 @@ namespace StandIn
                 return value;
             }
             return null;
+        }
+
+        // An empty asset of that type, made without a constructor when it has no parameterless one.
+        static Object NewAsset(Type t)
+        {
+            return t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null
+                ? (Object)Activator.CreateInstance(t, true) : (Object)RuntimeHelpers.GetUninitializedObject(t);
         }
 
         // An engine widget: a stand-in component type, or a game class built on one (not on MonoBehaviour itself).
@@ -811,7 +819,7 @@ namespace StandIn
             else if (file != null)
                 asset = (Object)ReadJson(JsonDocument.Parse(File.ReadAllText(file)).RootElement, type);
             else if (!typeof(ScriptableObject).IsAssignableFrom(type) && type != typeof(TextAsset))
-                asset = (Object)Activator.CreateInstance(type, true);
+                asset = NewAsset(type);
             if (asset is TextAsset || asset != null && !(asset is GameObject) && !(asset is Component))
                 asset.name = Path.GetFileName(path);
             return assets[key] = asset;
@@ -856,7 +864,7 @@ namespace StandIn
             var fields = SerializedFields(t).ToArray();
             foreach (var p in e.EnumerateObject())
             {
-                var f = fields.FirstOrDefault(x => x.Name == p.Name);
+                var f = fields.FirstOrDefault(x => x.Name == p.Name || x.Name == "<" + p.Name + ">k__BackingField");
                 if (f != null)
                     f.SetValue(value, ReadJson(p.Value, f.FieldType));
             }
