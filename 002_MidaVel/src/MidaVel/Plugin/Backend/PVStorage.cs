@@ -77,7 +77,7 @@ namespace MidaVel.Plugin.Backend
                 return _default;
             }
         }
-        public static bool GetBool(string key, bool _default)
+        public static bool GetBool(string key, bool _default = false)
         {
             bool val;
             // bool.ToString writes "True" or "False", which TryParse reads back regardless of

@@ -1,0 +1,8 @@
+/*
+ * Namespaces that files import but take nothing from.
+ */
+namespace PVBackendLogic.GameEvents { }
+namespace PVBackendLogic.Enums { }
+namespace Logic.Interfaces { }
+namespace Logic.Unity { }
+namespace Plugin.Backend { }
