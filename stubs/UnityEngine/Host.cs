@@ -846,6 +846,8 @@ namespace StandIn
         // A value of that type from JSON, with objects filled field by field (serialized fields, by name).
         static object ReadJson(JsonElement e, Type t)
         {
+            if (typeof(Object).IsAssignableFrom(t) && e.ValueKind == JsonValueKind.String)
+                return LoadAsset(e.GetString(), t); // an asset field holds the asset's resource path
             if (e.ValueKind == JsonValueKind.Null || typeof(Object).IsAssignableFrom(t) && e.ValueKind != JsonValueKind.Object)
                 return null;
             if (t.IsArray || IsList(t))

@@ -1,0 +1,25 @@
+/*
+ * Shows the seconds left of the playing video.
+ */
+using TMPro;
+using UnityEngine;
+
+public class PVVideoPlayerTimer : MonoBehaviour
+{
+    [SerializeField] private TextMeshProUGUI timeText;
+
+    public void UpdateTime(float totalTime, float timeLeft)
+    {
+        timeText.text = Mathf.CeilToInt(timeLeft).ToString();
+    }
+
+    public void ShowTimer()
+    {
+        gameObject.SetActive(true);
+    }
+
+    public void HideTimer()
+    {
+        gameObject.SetActive(false);
+    }
+}

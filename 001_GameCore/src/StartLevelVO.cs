@@ -1,0 +1,7 @@
+/*
+ * What the start-level popup shows: the level (by progress) about to be played.
+ */
+public struct StartLevelVO
+{
+    public int levelId;
+}
