@@ -32,6 +32,7 @@ public class MainApplication : MonoBehaviour
         {
             MidaVel.Plugin.Backend.PVStorage.SetInt("FIRST_TIME_BOOT", 2);
         }
+        MidaVel.PopupMediator.PopupMediator.Initialize();
     }
 
     private static readonly System.Collections.Generic.HashSet<System.Action> listeners =
