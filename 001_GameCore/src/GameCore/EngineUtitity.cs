@@ -138,7 +138,7 @@ namespace GameCore
         {
             if (destroys.Exists(x => x.eventsOut.Exists(y => y.idx == index)))
             {
-                if (destroys.SelectMany(x => x.eventsOut).ToList().Find(x => x.idx == index).tile_type == 0)
+                if (destroys.SelectMany(x => x.eventsOut).ToList().FindLast(x => x.idx == index).tile_type == 0)
                     return true;
                 return false;
             }
