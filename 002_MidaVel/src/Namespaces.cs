@@ -6,3 +6,5 @@ namespace PVBackendLogic.Enums { }
 namespace Logic.Interfaces { }
 namespace Logic.Unity { }
 namespace Plugin.Backend { }
+namespace MidaVel.Plugin.Events { }
+namespace CoreUtilities { }

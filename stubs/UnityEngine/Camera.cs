@@ -77,12 +77,13 @@ namespace UnityEngine
         internal virtual Bounds WorldBounds { get { return new Bounds(transform.position, Vector3.zero); } }
     }
 
-    // A flat box at its object's depth.
+    // A flat box at its object's depth, centred at its offset from the object.
     public class BoxCollider2D : Collider2D
     {
         public Vector2 size { get; set; } = Vector2.one;
+        public Vector2 offset { get; set; }
 
-        internal override Bounds WorldBounds { get { var s = transform.lossyScale; return new Bounds(transform.position, new Vector3(size.x * s.x, size.y * s.y, 0f)); } }
+        internal override Bounds WorldBounds { get { var s = transform.lossyScale; return new Bounds(transform.TransformPoint(offset), new Vector3(size.x * s.x, size.y * s.y, 0f)); } }
     }
 
     public struct RaycastHit

@@ -11,7 +11,7 @@ namespace GameCore
 
         public override IEnumerator DoExecute(IBoardView boardView)
         {
-            Piece piece = boardView.Board.cellOverlays[(int)ev.idx];
+            Piece piece = (Piece)boardView.Board.cellOverlays[(int)ev.idx];
             Singleton<CoroutineRunner>.Instance.StartCoroutine(PlayRemoveAnimationForTile(piece, ev, boardView));
             yield return null;
         }

@@ -1,0 +1,10 @@
+using System;
+
+namespace GameCore.Tutorial
+{
+    // The text a tutorial step shows.
+    [Serializable]
+    public class TextData
+    {
+    }
+}
