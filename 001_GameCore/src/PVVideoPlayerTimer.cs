@@ -10,7 +10,7 @@ public class PVVideoPlayerTimer : MonoBehaviour
 
     public void UpdateTime(float totalTime, float timeLeft)
     {
-        timeText.text = Mathf.CeilToInt(timeLeft).ToString();
+        timeText.text = timeLeft.ToString("0");
     }
 
     public void ShowTimer()

@@ -6,3 +6,8 @@ namespace PVBackendLogic.Enums { }
 namespace Logic.Interfaces { }
 namespace Logic.Unity { }
 namespace Plugin.Backend { }
+namespace BBG.Common { }
+namespace MidaVel.Analytics { }
+namespace MidaVel.Analytics.Events { }
+namespace MidaVel.PVLogic { }
+namespace MidaVel.Plugin.Unity.Animators { }
