@@ -8,3 +8,8 @@ namespace Logic.Unity { }
 namespace Plugin.Backend { }
 namespace MidaVel.Plugin.Events { }
 namespace CoreUtilities { }
+namespace BBG.Common { }
+namespace MidaVel.Analytics { }
+namespace MidaVel.Analytics.Events { }
+namespace MidaVel.PVLogic { }
+namespace MidaVel.Plugin.Unity.Animators { }
