@@ -13,3 +13,6 @@ namespace MidaVel.PVLogic { }
 namespace MidaVel.Plugin.Unity.Animators { }
 namespace MidaVel.Plugin.Events { }
 namespace CoreUtilities { }
+namespace MidaVel.MemoryManager { }
+namespace MementoSpaceADV { }
+namespace MementoSpaceADV.Common { }
