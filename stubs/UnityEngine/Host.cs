@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text.Json;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -229,12 +230,13 @@ namespace StandIn
             made?.Add(g);
         }
 
+        // Adds the component to the object; a RectTransform takes the place of the plain Transform.
         internal static void Attach(GameObject g, Component c)
         {
             c.go = g;
-            if (c is Transform t && g.tf != null)
+            var old = g.tf;
+            if (c is Transform t && old != null)
             {
-                var old = g.tf;
                 t.parentTf = old.parentTf;
                 if (old.parentTf != null)
                     old.parentTf.children[old.parentTf.children.IndexOf(old)] = t;
@@ -248,6 +250,8 @@ namespace StandIn
                 old.destroyed = true;
                 return;
             }
+            if (c is Transform first)
+                g.tf = first;
             g.components.Add(c);
             if (c is MonoBehaviour b)
                 behaviours.Add(b);
@@ -325,7 +329,7 @@ namespace StandIn
         internal static void DimensionsChanged(RectTransform r)
         {
             if (r.go != null && r.gameObject.activeInHierarchy)
-                Walk(r.gameObject, g => { foreach (var b in g.components.OfType<MonoBehaviour>().ToArray()) Send(b, "OnRectTransformDimensionsChange"); });
+                Walk(r.gameObject, g => { foreach (var b in g.components.OfType<MonoBehaviour>().ToArray()) if (g.activeInHierarchy) Send(b, "OnRectTransformDimensionsChange"); });
         }
 
         internal static void Destroy(Object o)
@@ -447,6 +451,9 @@ namespace StandIn
                 if (co.stack.Count == 0)
                 {
                     co.done = true;
+                    foreach (var waiting in coroutines.ToArray())
+                        if (!waiting.done && waiting.wait == co)
+                            Advance(waiting);
                     return;
                 }
                 var top = co.stack.Peek();
@@ -649,7 +656,7 @@ namespace StandIn
                     continue;
                 bool stub = t.Assembly == typeof(Host).Assembly;
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!f.IsNotSerialized && (stub || !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), false))))
+                    if ((f.Attributes & FieldAttributes.NotSerialized) == 0 && (stub || !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), false))))
                         yield return f;
             }
         }
@@ -701,7 +708,7 @@ namespace StandIn
 
         static bool IsSerializable(Type t)
         {
-            return t.IsSerializable && t.IsClass && !t.IsAbstract && !typeof(Delegate).IsAssignableFrom(t)
+            return (t.Attributes & TypeAttributes.Serializable) != 0 && t.IsClass && !t.IsAbstract && !typeof(Delegate).IsAssignableFrom(t)
                 && !t.FullName.StartsWith("System.") && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null;
         }
 
@@ -761,7 +768,7 @@ namespace StandIn
             {
                 if (t.IsAbstract || typeof(ScriptableObject).IsAssignableFrom(t))
                     return null;
-                var asset = (Object)Activator.CreateInstance(t, true);
+                var asset = NewAsset(t);
                 asset.name = name;
                 return asset;
             }
@@ -772,6 +779,13 @@ namespace StandIn
                 return value;
             }
             return null;
+        }
+
+        // An empty asset of that type, made without a constructor when it has no parameterless one.
+        static Object NewAsset(Type t)
+        {
+            return t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null
+                ? (Object)Activator.CreateInstance(t, true) : (Object)RuntimeHelpers.GetUninitializedObject(t);
         }
 
         // An engine widget: a stand-in component type, or a game class built on one (not on MonoBehaviour itself).
@@ -805,7 +819,7 @@ namespace StandIn
             else if (file != null)
                 asset = (Object)ReadJson(JsonDocument.Parse(File.ReadAllText(file)).RootElement, type);
             else if (!typeof(ScriptableObject).IsAssignableFrom(type) && type != typeof(TextAsset))
-                asset = (Object)Activator.CreateInstance(type, true);
+                asset = NewAsset(type);
             if (asset is TextAsset || asset != null && !(asset is GameObject) && !(asset is Component))
                 asset.name = Path.GetFileName(path);
             return assets[key] = asset;
@@ -850,7 +864,7 @@ namespace StandIn
             var fields = SerializedFields(t).ToArray();
             foreach (var p in e.EnumerateObject())
             {
-                var f = fields.FirstOrDefault(x => x.Name == p.Name);
+                var f = fields.FirstOrDefault(x => x.Name == p.Name || x.Name == "<" + p.Name + ">k__BackingField");
                 if (f != null)
                     f.SetValue(value, ReadJson(p.Value, f.FieldType));
             }
