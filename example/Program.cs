@@ -29,8 +29,19 @@ static class Program
                 case "wait":
                     Host.Run(words.Length > 1 ? float.Parse(words[1], CultureInfo.InvariantCulture) : 1f);
                     break;
+                case "look":
+                    Console.WriteLine("scene: " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+                    Console.WriteLine("popups: " + string.Join(", ", Host.OpenPopups()));
+                    Console.WriteLine("buttons: " + string.Join(", ", Host.Buttons()));
+                    Console.WriteLine("texts: " + string.Join(" | ", Host.Texts()));
+                    Host.Run(3f);
+                    break;
+                case "press" when words.Length > 1:
+                    Console.WriteLine(Host.Press(words[1]) ?? "pressed " + words[1]);
+                    Host.Run(3f);
+                    break;
                 default:
-                    Console.WriteLine("commands: wait <seconds>, quit");
+                    Console.WriteLine("commands: look, press <button>, wait <seconds>, quit");
                     continue;
             }
             Print();
