@@ -56,11 +56,11 @@ namespace UnityEngine
         public Vector3 direction { get; set; }
     }
 
-    public class Collider : Component
+    public abstract class Collider : Component
     {
         public bool enabled { get; set; } = true;
 
-        internal virtual Bounds WorldBounds { get { return new Bounds(transform.position, Vector3.zero); } }
+        internal abstract Bounds WorldBounds { get; }
     }
 
     public class BoxCollider : Collider
@@ -70,11 +70,11 @@ namespace UnityEngine
         internal override Bounds WorldBounds { get { return new Bounds(transform.position, Vector3.Scale(transform.lossyScale, size)); } }
     }
 
-    public class Collider2D : Component
+    public abstract class Collider2D : Component
     {
         public bool enabled { get; set; } = true;
 
-        internal virtual Bounds WorldBounds { get { return new Bounds(transform.position, Vector3.zero); } }
+        internal abstract Bounds WorldBounds { get; }
     }
 
     // A flat box at its object's depth.

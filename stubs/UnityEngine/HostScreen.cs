@@ -61,7 +61,7 @@ namespace StandIn
             system.RaycastAll(data, results);
             int i = results.FindIndex(r => ExecuteEvents.GetEventHandler<IPointerClickHandler>(r.gameObject) == button.gameObject);
             if (i < 0)
-                return "'" + name + "' can't be reached: it has no raycast target";
+                return "Nothing of '" + name + "' is hit at its centre (no raycast target, or its canvas takes no input)";
             if (results[0].sortingOrder > results[i].sortingOrder)
                 return "'" + name + "' is covered by '" + results[0].gameObject.name + "'";
             ExecuteEvents.Execute(button.gameObject, data, ExecuteEvents.pointerClickHandler);

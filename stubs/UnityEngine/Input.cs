@@ -48,7 +48,7 @@ namespace UnityEngine
 
         public static bool GetKeyDown(KeyCode key)
         {
-            return keys.Contains(key);
+            return GetKey(key);
         }
 
         internal static void NextFrame()
