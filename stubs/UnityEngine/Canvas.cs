@@ -17,17 +17,17 @@ namespace UnityEngine
         public RenderMode renderMode { get; set; }
         public int sortingOrder { get; set; }
 
-        // Lays each root canvas over the screen: size, centre, no scale or turn.
+        // Lays each root canvas (one with no canvas above it) over the screen: size, centre, no scale or turn.
         internal static void FitAll()
         {
             foreach (var c in FindObjectsOfType<Canvas>())
-                if (c.transform.parent == null && c.transform is RectTransform r)
+                if (c.transform is RectTransform r && (r.parent == null || r.parent.GetComponentInParent<Canvas>() == null))
                 {
                     r.anchorMin = r.anchorMax = r.pivot = new Vector2(0.5f, 0.5f);
                     r.sizeDelta = new Vector2(Screen.width, Screen.height);
-                    r.localPosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
                     r.localScale = Vector3.one;
-                    r.localRotation = Quaternion.identity;
+                    r.rotation = Quaternion.identity;
+                    r.position = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
                 }
         }
 
