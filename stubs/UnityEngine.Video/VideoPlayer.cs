@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.Video's VideoPlayer on the game clock: Prepare completes on a later frame, Play raises frameReady at the clip's frame rate and loopPointReached at its end. A URL can't be read here: preparing one reports an error.
+// Stands in for UnityEngine.Video's VideoPlayer on the game clock: Prepare completes on a later frame, playback starts on the frame after, raising frameReady at the clip's frame rate and loopPointReached at its end. A URL can't be read here: preparing one reports an error.
 using System.Linq;
 
 namespace UnityEngine.Video
@@ -100,6 +100,7 @@ namespace UnityEngine.Video
                 isPrepared = true;
                 texture = new Texture { width = (int)clip.width, height = (int)clip.height };
                 prepareCompleted?.Invoke(this);
+                return;
             }
             if (!isPlaying || !isPrepared)
                 return;
