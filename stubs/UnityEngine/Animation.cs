@@ -23,15 +23,14 @@ namespace UnityEngine
         readonly List<State> states = new List<State>();
         readonly Dictionary<int, object> parameters = new Dictionary<int, object>();
         readonly HashSet<int> triggers = new HashSet<int>();
-        int current;
-        double since;
+        [NonSerialized] int current;
+        [NonSerialized] double since = double.NaN;
 
-        // Not Unity API: appends a state (its full path, as "Base Layer.Name"). The first state is entered at once; each
-        // moves on to the next when its trigger is set or, with a length, when that many seconds have passed; the last one stays.
+        // Not Unity API: appends a state (its full path, as "Base Layer.Name"). The first state is entered when the animator is
+        // first asked or triggered; each moves on to the next when its trigger is set or, with a length, when that many seconds
+        // have passed; the last one stays.
         public void AddState(string fullPath, float length = 0f, string trigger = null)
         {
-            if (states.Count == 0)
-                since = Time.now;
             states.Add(new State { hash = StringToHash(fullPath), length = length, trigger = trigger == null ? 0 : StringToHash(trigger) });
         }
 
@@ -79,6 +78,8 @@ namespace UnityEngine
 
         void Advance()
         {
+            if (double.IsNaN(since))
+                since = Time.now;
             while (current < states.Count - 1)
             {
                 var s = states[current];
