@@ -11,3 +11,5 @@ namespace MidaVel.Analytics { }
 namespace MidaVel.Analytics.Events { }
 namespace MidaVel.PVLogic { }
 namespace MidaVel.Plugin.Unity.Animators { }
+namespace MidaVel.Plugin.Events { }
+namespace CoreUtilities { }
