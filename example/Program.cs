@@ -13,7 +13,8 @@ static class Program
         var data = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
         Host.PersistentDataPath = string.IsNullOrEmpty(data)
             ? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Game") : data;
-        // Scene and popup builders are registered here, then the first scene is made.
+        Scenes.Register();
+        Scenes.Boot();
         string line;
         while ((line = Console.ReadLine()) != null)
         {

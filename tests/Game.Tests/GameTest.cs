@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using StandIn;
 using Xunit;
 
@@ -16,6 +18,9 @@ namespace Game.Tests
             Host.Echo = false;
             Host.DataFolder = Path.Combine(AppContext.BaseDirectory, "Resources");
             Host.PersistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+            // MainApplication keeps "loaded" and the actions waiting for it in statics: a new boot starts without them.
+            typeof(MainApplication).GetField("loaded", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+            ((HashSet<Action>)typeof(MainApplication).GetField("listeners", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
         }
 
         public void Dispose()
