@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using MidaVel.Plugin.Backend;
+using MidaVel.PopupMediator;
 using StandIn;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -39,6 +40,11 @@ namespace Game.Tests
             Assert.Contains("PlayText: Level 4", texts);
             Assert.Contains("LivesCount: 5", texts);
             Assert.Contains("CoinsCount: 500", texts);
+            // The UI events have run: Play asks for the start-level popup.
+            object asked = null;
+            Notifications.Instance.Register("OpenPopup", p => asked = p);
+            Assert.Null(Host.Press("Play"));
+            Assert.Equal("StartLevelPopup", ((OpenPopupParameters)asked).PopupName);
         }
 
         [Fact]
