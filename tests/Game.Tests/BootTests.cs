@@ -1,5 +1,4 @@
 using System.IO;
-using System.Linq;
 using MidaVel.Plugin.Backend;
 using MidaVel.PopupMediator;
 using StandIn;
