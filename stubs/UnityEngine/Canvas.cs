@@ -60,8 +60,11 @@ namespace UnityEngine
 
     public class RectTransformUtility
     {
+        // A rect scaled to nothing contains no point.
         public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint)
         {
+            if (rect.lossyScale.x == 0f || rect.lossyScale.y == 0f)
+                return false;
             var p = rect.InverseTransformPoint(new Vector3(screenPoint.x, screenPoint.y, rect.position.z));
             return rect.rect.Contains(p);
         }
