@@ -35,14 +35,20 @@ static class Program
                     Console.WriteLine("popups: " + string.Join(", ", Host.OpenPopups()));
                     Console.WriteLine("buttons: " + string.Join(", ", Host.Buttons()));
                     Console.WriteLine("texts: " + string.Join(" | ", Host.Texts()));
+                    foreach (var shown in Scenes.Board())
+                        Console.WriteLine(shown);
                     Host.Run(3f);
                     break;
                 case "press" when words.Length > 1:
                     Console.WriteLine(Host.Press(words[1]) ?? "pressed " + words[1]);
                     Host.Run(3f);
                     break;
+                case "tap" when words.Length > 2 && int.TryParse(words[1], out var col) && int.TryParse(words[2], out var row):
+                    Console.WriteLine(Scenes.Tap(col, row) ?? "tapped " + col + " " + row);
+                    Host.Run(3f);
+                    break;
                 default:
-                    Console.WriteLine("commands: look, press <button>, wait <seconds>, quit");
+                    Console.WriteLine("commands: look, press <button>, tap <col> <row>, wait <seconds>, quit");
                     continue;
             }
             Print();
