@@ -51,12 +51,11 @@ namespace Game.Tests
         {
             Host.LoadScene("Preload");
             bool seen = false;
-            while (SceneManager.GetActiveScene().name != "Game" && Host.FrameCount < 3600)
+            while (Host.FrameCount < 3600 && (SceneManager.GetActiveScene().name != "Game" || SceneManager.GetSceneByName("LoadScreen").isLoaded))
             {
                 Host.Frame();
                 seen |= SceneManager.GetSceneByName("LoadScreen").isLoaded && SceneManager.GetSceneByName("Game").isLoaded;
             }
-            Host.Run(1f);
             Assert.True(seen);
             Assert.False(SceneManager.GetSceneByName("LoadScreen").isLoaded);
             Assert.Empty(Object.FindObjectsOfType<SceneTransition>());
