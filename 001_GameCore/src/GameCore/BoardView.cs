@@ -1,9 +1,9 @@
 /*
  * A board the player sees. Create takes the pieces of a new level into the board's layers. Each
  * move's engine events are turned into reactions (EventToAnimationInterpreter) and played one after
- * another, then the board's lists are sorted (SortBoard) and "VisualEventsDone" is sent; moves that
- * come in while one plays wait their turn, as does the undo ("UndoUsed"), which plays BoosterUndo on
- * the last board that SaveLastBoard kept.
+ * another, then the board's lists are sorted by position (SortBoard); the undo ("UndoUsed") plays
+ * BoosterUndo, which puts back the last board SaveLastBoard kept. Moves that come in while one plays
+ * wait their turn; "VisualEventsDone" is sent at the end of each.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -67,6 +67,7 @@ namespace GameCore
         IEnumerator Animate(EventData eventData)
         {
             var reactions = EventToAnimationInterpreter.TranslateEvents(eventData, Board);
+            reactions.Enqueue(new SortBoard());
             while (reactions.Count > 0)
             {
                 yield return reactions.Dequeue().Execute(this);
@@ -88,7 +89,6 @@ namespace GameCore
             while (moves.Count > 0)
             {
                 yield return moves.Dequeue();
-                yield return new SortBoard().Execute(this);
                 Notifications.Instance.Dispatch("VisualEventsDone");
             }
             playing = false;
