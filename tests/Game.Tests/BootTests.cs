@@ -1,6 +1,6 @@
 using System.IO;
-using System.Linq;
 using MidaVel.Plugin.Backend;
+using MidaVel.PopupMediator;
 using StandIn;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -39,6 +39,11 @@ namespace Game.Tests
             Assert.Contains("PlayText: Level 4", texts);
             Assert.Contains("LivesCount: 5", texts);
             Assert.Contains("CoinsCount: 500", texts);
+            // The UI events have run: Play asks for the start-level popup.
+            object asked = null;
+            Notifications.Instance.Register("OpenPopup", p => asked = p);
+            Assert.Null(Host.Press("Play"));
+            Assert.Equal("StartLevelPopup", ((OpenPopupParameters)asked).PopupName);
         }
 
         [Fact]
@@ -46,12 +51,11 @@ namespace Game.Tests
         {
             Host.LoadScene("Preload");
             bool seen = false;
-            while (SceneManager.GetActiveScene().name != "Game" && Host.FrameCount < 3600)
+            while (Host.FrameCount < 3600 && (SceneManager.GetActiveScene().name != "Game" || SceneManager.GetSceneByName("LoadScreen").isLoaded))
             {
                 Host.Frame();
                 seen |= SceneManager.GetSceneByName("LoadScreen").isLoaded && SceneManager.GetSceneByName("Game").isLoaded;
             }
-            Host.Run(1f);
             Assert.True(seen);
             Assert.False(SceneManager.GetSceneByName("LoadScreen").isLoaded);
             Assert.Empty(Object.FindObjectsOfType<SceneTransition>());
