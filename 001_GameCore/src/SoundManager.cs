@@ -1,22 +1,57 @@
 /*
  * Plays the game's sounds and music by name. There is no audio output here: it keeps which music
- * plays and the last sound played.
+ * plays and the last sound played. It follows the player's music and sound settings, which
+ * "ToggleMusic" and "ToggleSound" (the new setting) change through the backend.
  */
+using Logic.Events;
+using MidaVel.Plugin.Backend;
 using UnityEngine;
 
 public class SoundManager : Singleton<SoundManager>
 {
-    public string Music { get; private set; }
+    private string music;
+
+    /// <summary>
+    /// None while the player has the music off.
+    /// </summary>
+    public string Music { get { return Player == null || Player.music ? music : null; } }
     public string LastSound { get; private set; }
+
+    private static Player Player { get { return BackendAdapter.Instance != null ? BackendAdapter.Instance.GetPlayer() : null; } }
+
+    private void Awake()
+    {
+        Notifications.Instance.Register("ToggleMusic", ToggleMusic);
+        Notifications.Instance.Register("ToggleSound", ToggleSound);
+    }
+
+    private void OnDestroy()
+    {
+        Notifications.Instance.Unregister("ToggleMusic", ToggleMusic);
+        Notifications.Instance.Unregister("ToggleSound", ToggleSound);
+    }
+
+    private void ToggleMusic(object on)
+    {
+        Notifications.Instance.DispatchGameEvent(new SoundSettingsEvent { key = "music", on = (bool)on });
+    }
+
+    private void ToggleSound(object on)
+    {
+        Notifications.Instance.DispatchGameEvent(new SoundSettingsEvent { key = "sound", on = (bool)on });
+    }
 
     public void PlaySound(string soundName, float? pitch = null)
     {
-        LastSound = soundName;
+        if (Player == null || Player.sound)
+        {
+            LastSound = soundName;
+        }
     }
 
     public void PlayMusic(string musicName)
     {
-        Music = musicName;
+        music = musicName;
     }
 
     public void PlayMusicWithFadeIn(string musicName, float fadeDuration)
@@ -26,7 +61,7 @@ public class SoundManager : Singleton<SoundManager>
 
     public void StopMusic(string musicName, float fadeDuration)
     {
-        if (Music == musicName)
+        if (music == musicName)
         {
             StopMusic(fadeDuration);
         }
@@ -34,6 +69,6 @@ public class SoundManager : Singleton<SoundManager>
 
     public void StopMusic(float fadeDuration)
     {
-        Music = null;
+        music = null;
     }
 }
