@@ -1,4 +1,4 @@
-// The popup prefabs (Resources "Popups/<name>") and the menu's buttons that open them, as builders: each makes the objects and wires the fields its code needs.
+// The popup prefabs (Resources "Popups/<name>") and the menu's quest buttons, as builders: each makes the objects and wires the fields its code needs.
 using System;
 using System.Collections.Generic;
 using StandIn;
@@ -152,17 +152,9 @@ public static partial class Scenes
         popup.soundImage = popup.soundButton.image;
     }
 
-    // The menu's buttons of the lives shop, the daily spin, the star and emoji quests and the settings.
-    static void MenuButtons(Transform canvas)
+    // The menu's buttons of the star and emoji quests.
+    static void QuestButtons(Transform canvas)
     {
-        var lives = Make("LivesShop", canvas).AddComponent<LivesShopButton>();
-        lives.imageButton = Button("LivesButton", lives.transform, "");
-        lives.livesFullText = Text("LivesFull", lives.transform, "Lives are full");
-        lives.livesFullText.gameObject.SetActive(false);
-        var bonus = Make("Bonus", canvas).AddComponent<BonusButton>();
-        bonus.imageButton = Button("DailySpin", bonus.transform, "");
-        bonus.textButton = Button("DailySpinText", bonus.transform, "Daily spin");
-        bonus.timerButton = Button("NextSpin", bonus.transform, "");
         var star = Make("StarQuest", canvas).AddComponent<StarQuestButton>();
         star.imageButton = Button("StarQuestButton", star.transform, "");
         star.progressBarParent = Make("StarBar", star.transform);
@@ -175,6 +167,5 @@ public static partial class Scenes
         emoji.levelText = Text("EmojiQuestLevel", emoji.transform, "");
         emoji.levelText.gameObject.AddComponent<Localize>().SetTerm("EmojiQuestLevel");
         emoji.openText = Text("EmojiQuestOpen", emoji.transform, "Open!");
-        Make("Settings", canvas).AddComponent<SettingsButton>().imageButton = Button("SettingsButton", canvas, "");
     }
 }
