@@ -54,6 +54,8 @@ namespace Game.Tests
             Press("playButton", 3f);
             Assert.Equal("Game", SceneManager.GetActiveScene().name);
             Assert.Equal(new[] { true, false, false }, level);
+            Assert.Equal(3, string.Concat(Scenes.Board()).Count(c => c == '*'));
+            Assert.Equal(0, player.inventory["BoosterBomb"]);
         }
 
         [Fact]
