@@ -41,12 +41,13 @@ namespace StandIn
             Input.queuedKeys.Enqueue(key);
         }
 
-        // Presses the active, interactable button (or toggle) of that name as a pointer does: the EventSystem raycasts at
+        // Presses the active, interactable button (or toggle) of that name, the topmost of that name, as a pointer does: the EventSystem raycasts at
         // its centre and the click goes to it through ExecuteEvents. As the stand-in lays nothing out, graphics of its own
         // canvas don't block it; a graphic on a canvas sorted above does. Returns null when pressed, else why not.
         public static string Press(string name)
         {
-            var button = Object.FindObjectsOfType<Selectable>().FirstOrDefault(s => s.name == name && s is IPointerClickHandler && s.IsActive() && Canvas.Shows(s));
+            var button = Object.FindObjectsOfType<Selectable>().Where(s => s.name == name && s is IPointerClickHandler && s.IsActive() && Canvas.Shows(s))
+                .OrderByDescending(s => s.GetComponentInParent<Canvas>().sortingOrder).FirstOrDefault();
             if (button == null)
                 return "No button '" + name + "' is shown";
             if (!button.interactable)
