@@ -3,8 +3,8 @@
  * plays and the last sound played. It follows the player's music and sound settings, which
  * "ToggleMusic" and "ToggleSound" (the new setting) change through the backend.
  */
-using Logic.Events;
 using MidaVel.Plugin.Backend;
+using PVBackendLogic.Events;
 using UnityEngine;
 
 public class SoundManager : Singleton<SoundManager>
@@ -33,12 +33,12 @@ public class SoundManager : Singleton<SoundManager>
 
     private void ToggleMusic(object on)
     {
-        Notifications.Instance.DispatchGameEvent(new SoundSettingsEvent { key = "music", on = (bool)on });
+        Notifications.Instance.DispatchGameEvent(new DebugSetPlayerDataEvent { key = "music", value = (bool)on });
     }
 
     private void ToggleSound(object on)
     {
-        Notifications.Instance.DispatchGameEvent(new SoundSettingsEvent { key = "sound", on = (bool)on });
+        Notifications.Instance.DispatchGameEvent(new DebugSetPlayerDataEvent { key = "sound", value = (bool)on });
     }
 
     public void PlaySound(string soundName, float? pitch = null)

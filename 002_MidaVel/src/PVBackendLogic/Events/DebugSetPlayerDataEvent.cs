@@ -1,5 +1,5 @@
 /*
- * Sets one player member by name (a cheat): key "progress", "life", "vp", ...
+ * Sets one player member by name: "progress", "life", "vp" (cheats), "music", "sound" (settings), ...
  */
 using PVBackendLogic.Interfaces;
 
