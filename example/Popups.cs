@@ -1,11 +1,10 @@
 // The popup prefabs (Resources "Popups/<name>") and the menu's quest buttons, as builders: each makes the objects and wires the fields its code needs.
 using System;
 using System.Collections.Generic;
-using StandIn;
-using GameCore.SpinTheWheel;
 using GameCore.Views;
 using I2.Loc;
 using MidaVel.PopupMediator;
+using StandIn;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
