@@ -9,7 +9,6 @@ public class LoseLevelCheat : Cheat
 
     public override void Execute()
     {
-        Notifications.Instance.Dispatch("VisualEventsDone", null);
         Notifications.Instance.Dispatch("Request Game End", new EndGameData
         {
             stars = 0,
@@ -20,5 +19,6 @@ public class LoseLevelCheat : Cheat
             levelID = BackendAdapter.Instance.GetPlayer().progress,
             boostersUsed = new uint[]{},
         });
+        Notifications.Instance.Dispatch("VisualEventsDone", null);
     }
 }

@@ -9,7 +9,6 @@ public class WinLevelCheat : Cheat
 
     public override void Execute()
     {
-        Notifications.Instance.Dispatch("VisualEventsDone", null);
         Notifications.Instance.Dispatch("Request Game End", new EndGameData
         {
             stars = 3,
@@ -21,5 +20,6 @@ public class WinLevelCheat : Cheat
             levelID = BackendAdapter.Instance.GetPlayer().progress,
             boostersUsed = new uint[]{},
         });
+        Notifications.Instance.Dispatch("VisualEventsDone", null);
     }
 }
