@@ -5,13 +5,15 @@
  *
  * Protocol: PutEvent works out the whole move at once and queues its events; each Tick hands out
  * the next step (at most width*height events), GetEvent reads them, and an empty Tick ends the run.
- * Step 1 holds every destruction as morphs; step 2 the fall; step 3 an optional no-moves shuffle and
- * the piece_created events. Initialize never changes the board; Undo gives no events.
+ * Step 1 holds every destruction as morphs; step 2 the fall, then what changes after it (poop leaving,
+ * slime spreading: the C# reads these last morphs as a Spawn collection), which stay in step 1 when nothing
+ * falls; step 3 an optional no-moves shuffle and the piece_created events. Initialize never changes the
+ * board; Undo gives no events. (A no-moves shuffle right after the changes that follow a fall takes them
+ * into its Shuffle collection, where the C# does not show them.)
  *
  * Rules the C# leaves open, chosen here:
  * - Row 0 is the spawner; cells of value 1 or 2 (gaps) hold no tile at rest, tiles fall through gaps.
- *   Tiles 1-20 fall (colours, power pieces, poop); higher values stay put. Obstacles have no rules
- *   of their own yet: any hit clears them.
+ *   Tiles 1-20 fall (colours, power pieces, poop); higher values stay put.
  * - A tap on a colour blasts its 4-way group of 2 or more. A group of 5-6 leaves a rocket at the tapped
  *   cell (horizontal when the group is at least as wide as it is tall), 7-8 a bomb, 9 or more an acorn
  *   of the group's colour.
@@ -25,6 +27,20 @@
  * - Boosters: shuriken hits every tile of the tapped tile's value; katana the tapped row; wrecking ball
  *   the tapped cell; drill the tapped column; shuffle swaps random disjoint pairs of colours until a
  *   move exists; undo restores the board before the last move that gave events.
+ * - Obstacles. A blast hits once each obstacle 4-way next to its group; a power piece or a booster hits
+ *   those it reaches (an acorn reaches only its colour). A box, a ghost or a coloured mushroom of colour k
+ *   takes hits from blasts of colour k only, and from any power piece or booster; X boxes and X ghosts
+ *   from any blast. A box loses a density a hit (2 -> 1 -> 0 -> gone); sleepy goes 1 -> 0 -> gone; a
+ *   ghost, a donut, a coloured mushroom and slime go at one hit; a plain mushroom turns into the mushroom
+ *   of the blast's colour (a random allowed colour when a power piece or booster hits it); popcorn pops
+ *   into POPCORN, which stays on its cell and takes no more hits (the C# has no morph for it). Poop takes
+ *   no hits: it falls, and once the fall leaves it on the lowest cell of its column it leaves, a new
+ *   colour in its place (the C#'s mid-fall path, RemovePoop, is handed no cells and removes nothing).
+ *   A bubble (cell overlay) goes when the tile on it is cleared or blasted into a power piece. After a
+ *   move that hit no slime, a random colour next to a slime turns into slime. Tile covers are kept and
+ *   move with their tile. The 2x2 giant poops and donuts (17-20, 58-69) are left out: the C# never sets
+ *   the flag that moves them as one piece, so each quarter acts as a lone tile (a poop quarter falls) and
+ *   goes at one hit.
  * - Each fallen tile moves to its resting cell in one swap, and each empty cell at the top of a column
  *   gets a new colour from the allowed tiles: a morph at row 0, then its swap into the board. (The C#
  *   fall reader, EventToAnimationInterpreter, reads each fall from a tile that was on the board before
@@ -43,13 +59,16 @@ typedef struct { u32 type, idx, idx_swap_with, direction, prev_cell_overlay, pre
 
 enum { EV_MORPH = 1, EV_SWAP, EV_PIECE_CREATED };                                 /* EventOutType */
 enum { IN_TAP = 1, IN_SHURIKEN, IN_KATANA, IN_WRECKING_BALL, IN_DRILL, IN_UNDO, IN_SHUFFLE }; /* EventInType */
-enum { T_HROCKET = 7, T_VROCKET, T_BOMB, T_ACORN, T_STATIC = 21 };                 /* TileType; acorn = 9 + colour */
+enum { T_HROCKET = 7, T_VROCKET, T_BOMB, T_ACORN, T_POOP = 16, T_GHOST = 21,      /* TileType; acorn = 9 + colour */
+    T_GHOST_X = 27, T_BOX = 28, T_BOX_X = 46, T_MUSHROOM_C = 49, T_MUSHROOM = 55, T_SLIME, /* box = 28 + 3 colour + density */
+    T_POPCORN = 70, T_POPPED, T_SLEEPY_0, T_SLEEPY_1 };                             /* T_POPPED: TileType.POPCORN */
 enum { C_SPAWNER = 1, C_GAP = 2 };                                                 /* CellType None, Empty */
 enum { H_INTERNAL, H_MATCH, H_HROCKET, H_VROCKET, H_BOMB, H_ACORN,                 /* TriggerType; acorn_color_k = 5 + k */
     H_CROSSROCKET = 11, H_MEGABOMB, H_ROCKET_BOMB, H_ROCKET_ACORN, H_BOMB_ACORN, H_ACORN_ACORN,
     H_DRILL = 18, H_KATANA, H_SHURIKEN, H_WRECKING_BALL, H_SHUFFLE = 23, H_TRIGGER_SWAP = 31 };
 
 static u32 W, H, N, *board, *saved, *fired, *seen, *order, *tiles, *created, ncreated;
+static u32 colour, slimed;                        /* colour of the blast hitting its neighbours (0: any), a slime was hit */
 static u32 allowed[64], nallowed, rng = 1;
 static EventOut *queue, *out;                     /* queue: the move's events, type 0 = end of a step */
 static u32 qn, qcap, qpos, outn;
@@ -73,10 +92,13 @@ static void push(EventOut e)
 
 static void step(void) { EventOut e = {0}; push(e); }
 
+/* Cell i's tile becomes tile; a bubble on the cell goes when its tile is cleared or made into a power piece. */
 static void morph(u32 i, u32 tile, u32 hint, u32 by)
 {
-    EventOut e = { EV_MORPH, i, i, 0, OVERLAY(i), TILE(i), COVER(i), OVERLAY(i), tile, COVER(i), hint, by };
+    u32 overlay = tile && !power(tile) ? OVERLAY(i) : 0;
+    EventOut e = { EV_MORPH, i, i, 0, OVERLAY(i), TILE(i), COVER(i), overlay, tile, COVER(i), hint, by };
     TILE(i) = tile;
+    OVERLAY(i) = overlay;
     push(e);
 }
 
@@ -89,6 +111,13 @@ static void swap(u32 a, u32 b, u32 hint)
     push(e);
 }
 
+/* The cell next to c in direction d (left, right, up, down); off the board (on_board false) past an edge. */
+static u32 next(u32 c, u32 d)
+{
+    if ((d == 0 && c % W == 0) || (d == 1 && c % W == W - 1)) return N;
+    return d == 0 ? c - 1 : d == 1 ? c + 1 : d == 2 ? c - W : c + W;
+}
+
 /* The cells 4-way connected to p holding the same colour (or, for a power piece, any power piece),
  * in order[], p first, then breadth first (left, right, up, down). */
 static u32 group(u32 p)
@@ -99,19 +128,34 @@ static u32 group(u32 p)
     seen[p] = 1;
     for (k = 0; k < n; k++)
         for (d = 0; d < 4; d++) {
-            u32 c = order[k], j = d == 0 ? c - 1 : d == 1 ? c + 1 : d == 2 ? c - W : c + W;
-            if ((d == 0 && c % W == 0) || (d == 1 && c % W == W - 1) || !on_board(j) || seen[j]) continue;
+            u32 j = next(order[k], d);
+            if (!on_board(j) || seen[j]) continue;
             if (power(TILE(p)) ? power(TILE(j)) : basic(TILE(p)) && TILE(j) == TILE(p)) { seen[j] = 1; order[n++] = j; }
         }
     return n;
 }
 
-/* An effect reaches cell i: a power piece is queued to fire, any other tile is cleared. */
+/* What a hit leaves of tile t; t itself when the hit does nothing. */
+static u32 damaged(u32 t)
+{
+    u32 c = t >= T_GHOST && t < T_GHOST_X ? t - T_GHOST + 1 : t >= T_BOX && t < T_BOX_X ? (t - T_BOX) / 3 + 1
+          : t >= T_MUSHROOM_C && t < T_MUSHROOM ? t - T_MUSHROOM_C + 1 : 0;
+    if ((c && colour && c != colour) || t == T_POOP || t == T_POPPED) return t;
+    if (t >= T_BOX && t < T_MUSHROOM_C) return (t - T_BOX) % 3 ? t - 1 : 0;
+    if (t == T_MUSHROOM) return T_MUSHROOM_C - 1 + (colour ? colour : allowed[rnd(nallowed)]);
+    if (t == T_POPCORN) return T_POPPED;
+    if (t == T_SLEEPY_1) return T_SLEEPY_0;
+    slimed |= t == T_SLIME;
+    return 0;
+}
+
+/* An effect reaches cell i: a power piece is queued to fire, any other tile takes a hit. */
 static void hit(u32 i, u32 hint, u32 by)
 {
-    if (!on_board(i) || !TILE(i) || fired[i]) return;
-    if (power(TILE(i))) fired[i] = 1;
-    else morph(i, 0, hint, by);
+    u32 t = TILE(i), d;
+    if (!on_board(i) || !t || fired[i]) return;
+    if (power(t)) fired[i] = 1;
+    else if ((d = damaged(t)) != t) morph(i, d, hint, by);
 }
 
 static void line(u32 p, int horizontal, u32 hint, u32 by)
@@ -184,7 +228,7 @@ static void chain(void)
 
 static void blast(u32 p)
 {
-    u32 n = group(p), k, x0 = W, x1 = 0, y0 = H, y1 = 0, piece = 0;
+    u32 n = group(p), k, d, x0 = W, x1 = 0, y0 = H, y1 = 0, piece = 0;
     if (n < 2) return;
     for (k = 0; k < n; k++) {
         u32 x = order[k] % W, y = order[k] / W;
@@ -197,8 +241,15 @@ static void blast(u32 p)
     else if (n >= 7) piece = T_BOMB;
     else if (n >= 5) piece = x1 - x0 >= y1 - y0 ? T_HROCKET : T_VROCKET;
     if (piece) created[ncreated++] = p;
+    colour = TILE(p);
     morph(p, piece, H_MATCH, p);
     for (k = 1; k < n; k++) morph(order[k], 0, H_MATCH, p);
+    for (k = 0; k < n; k++)                       /* each obstacle next to the group takes one hit */
+        for (d = 0; d < 4; d++) {
+            u32 j = next(order[k], d);
+            if (on_board(j) && !seen[j] && !basic(TILE(j)) && !power(TILE(j))) { seen[j] = 1; hit(j, H_MATCH, p); }
+        }
+    colour = 0;
 }
 
 /* Compact the n cells c[] (bottom-up) downwards; with spawn, fill the empty ones from row 0 of column x. */
@@ -226,12 +277,29 @@ static int gravity(void)
             for (y = H - 1; y >= 1; y--) {
                 u32 i = y * W + x;
                 if (!on_board(i)) continue;
-                if (TILE(i) < T_STATIC) order[n++] = i;
+                if (TILE(i) < T_GHOST) order[n++] = i;
                 else { if (pass) settle(order + s, n - s, x, 0); s = n; }
             }
             if (!pass) settle(order + s, n - s, x, 1);
         }
     return qn > start;
+}
+
+/* After the fall: a poop on the lowest cell of its column leaves, a new colour in its place; after a move
+ * that hit no slime, a random colour next to a slime turns into slime. */
+static void after_fall(void)
+{
+    u32 i, j, n = 0;
+    memset(seen, 0, N * sizeof(u32));
+    for (i = N; i-- > W;) {
+        for (j = i + W; j < N && !on_board(j); j += W) {}
+        if (on_board(i) && TILE(i) == T_POOP && j >= N) morph(i, allowed[rnd(nallowed)], H_INTERNAL, i);
+        for (j = 0; !slimed && TILE(i) == T_SLIME && j < 4; j++) {
+            u32 c = next(i, j);
+            if (on_board(c) && basic(TILE(c)) && !seen[c]) { seen[c] = 1; order[n++] = c; }
+        }
+    }
+    if (n) { i = order[rnd(n)]; morph(i, T_SLIME, H_INTERNAL, i); }
 }
 
 static int moves(void)
@@ -300,7 +368,7 @@ void PutEvent(const EventIn *e)
     if (p >= N || e->type < IN_TAP || e->type > IN_SHUFFLE || !on_board(p) || !TILE(p)) return;
     memcpy(saved, board, N * 4 * sizeof(u32));
     memset(fired, 0, N * sizeof(u32));
-    ncreated = 0;
+    ncreated = slimed = 0;
     t = TILE(p);
     switch (e->type) {
     case IN_TAP:
@@ -317,8 +385,10 @@ void PutEvent(const EventIn *e)
     chain();
     if (qn == start) return;
     if (e->type != IN_SHUFFLE) {
+        k = qn;
         step();
-        falls = gravity();
+        if (!(falls = gravity())) qn = k;         /* no fall: the changes after it stay in the first step */
+        after_fall();
         step();
         if (!moves()) shuffle(H_SHUFFLE);
         for (k = 0; falls && k < ncreated; k++) {

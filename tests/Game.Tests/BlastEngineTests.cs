@@ -9,25 +9,36 @@ using static GameCore.BlastEngine;
 
 namespace Game.Tests
 {
-    public class BlastEngineTests : GameTest
+    // Runs the engine on small levels, as GameController does.
+    public abstract class EngineTest : GameTest
     {
         private BlastEngine engine;
 
         // A level of the given rows under the spawner row (tile values, 0 = empty); new tiles come from colours.
-        private void Start(int width, uint[] colours, params int[] tiles)
+        protected void Start(int width, uint[] colours, params int[] tiles)
+        {
+            Start(string.Join("/", tiles.Chunk(width).Select(row => string.Join(" ", row))), colours);
+        }
+
+        // The same from rows split by '/' of tiles split by spaces, a tile on a bubble marked "o" ("1o").
+        protected Level Start(string rows, params uint[] colours)
         {
             new GameObject("Backend").AddComponent<BackendAdapter>();
             StandIn.Host.Frame();
-            var level = new Level(width, tiles.Length / width + 1) { selectedColors = colours.ToList() };
-            for (int i = 0; i < tiles.Length; i++)
+            var cells = rows.Split('/').Select(row => row.Split(' ', System.StringSplitOptions.RemoveEmptyEntries)).ToArray();
+            var level = new Level(cells[0].Length, cells.Length + 1) { selectedColors = colours.ToList() };
+            for (int i = 0; i < cells.Length * level.width; i++)
             {
-                level.grid[i / width + 1][i % width].tile = tiles[i];
+                var cell = cells[i / level.width][i % level.width];
+                level.grid[i / level.width + 1][i % level.width].tile = int.Parse(cell.TrimEnd('o'));
+                level.grid[i / level.width + 1][i % level.width].cellOverlay = cell.EndsWith("o") ? 1 : 0;
             }
             engine = new GameObject("Engine").AddComponent<BlastEngine>();
             engine.StartEngineWithLevel(level);
+            return level;
         }
 
-        private EventData Play(int x, int y, EventInType input = EventInType.tap)
+        protected EventData Play(int x, int y, EventInType input = EventInType.tap)
         {
             EventData result = null;
             Notifications.RegisterOneShot("EngineEventsDone", payload => result = (EventData)payload);
@@ -39,10 +50,14 @@ namespace Game.Tests
             return result;
         }
 
-        private static string[] Moves(EventData data, int count)
+        protected static string[] Moves(EventData data, int count)
         {
             return data.rawEvents.Take(count).Select(e => $"{e.type} {e.idx}>{e.idx_swap_with} {e.prev_tile_type}>{e.tile_type}").ToArray();
         }
+    }
+
+    public class BlastEngineTests : EngineTest
+    {
 
         [Fact]
         public void TapOnAGroupOfThreeBlastsItThenTilesFallAndSpawn()
