@@ -83,7 +83,8 @@ public static partial class Scenes
     }
 
     // The board as shown, a row a line under the column numbers (the spawner row 0 is hidden):
-    // . empty, # gap, 1-6 colours, - | horizontal and vertical rockets, * bomb, @k acorn of colour k, other tiles by number.
+    // . empty, # gap, 1-6 colours, - | horizontal and vertical rockets, * bomb, @k acorn of colour k, other tiles by number,
+    // followed by o on a bubble.
     public static string[] Board()
     {
         var board = Object.FindObjectOfType<GameBoard>();
@@ -91,10 +92,11 @@ public static partial class Scenes
             return new string[0];
         var data = board.Board;
         int width = data.level.width;
-        var lines = new[] { "   " + string.Concat(Enumerable.Range(0, width).Select(x => x.ToString().PadLeft(3))) }.ToList();
+        var lines = new[] { "   " + string.Concat(Enumerable.Range(0, width).Select(x => x.ToString().PadLeft(4))) }.ToList();
         for (int y = 1; y < data.level.height; y++)
             lines.Add(y.ToString().PadLeft(3) + string.Concat(Enumerable.Range(0, width).Select(x =>
-                Token(data.cells[y * width + x].Type, data.tiles[y * width + x] == null ? 0 : data.tiles[y * width + x].Type).PadLeft(3))));
+                (Token(data.cells[y * width + x].Type, data.tiles[y * width + x] == null ? 0 : data.tiles[y * width + x].Type)
+                + (data.cellOverlays[y * width + x].Type > 0 ? "o" : "")).PadLeft(4))));
         return lines.ToArray();
     }
 
