@@ -55,6 +55,8 @@ public static partial class Scenes
         var top = Strip("Top", canvas, 1f);
         Objectives(top, cache, prefabs.transform);
         Set(Make("MoveCounter", top).AddComponent<MoveCounter>(), "turnsTMP", Text("Turns", top, ""));
+        var stars = Make("StarScore", top).AddComponent<RectTransform>().gameObject.AddComponent<StarScoreView>();
+        stars.starViews = Enumerable.Range(0, 3).Select(i => Make("Star" + i, stars.transform).AddComponent<RectTransform>().gameObject.AddComponent<SingleStarView>()).ToArray();
         Make("PauseButton", top).AddComponent<PauseButton>().button = Button("Pause", top, "Pause");
         var bottom = Strip("Bottom", canvas, 0f);
         for (int i = 0; i < boosters.Length; i++)
@@ -70,6 +72,17 @@ public static partial class Scenes
         var winCanvas = Make("WinCanvas", win.transform);
         winCanvas.SetActive(false);
         Set(win, "canvas", winCanvas);
+        var squirrels = Make("Squirrels").AddComponent<Squirrels>();
+        for (int i = 0; i < 3; i++)
+        {
+            squirrels.squirrels.Add(Make("Squirrel" + i, squirrels.transform).AddComponent<Animator>());
+            squirrels.squirrels[i].gameObject.AddComponent<Squirrel>();
+            squirrels.squirrelPositions.Add(Make("SquirrelPosition" + i, squirrels.transform).transform);
+        }
+        var debug = Make("DebugViews");
+        debug.AddComponent<DebugObjectivesView>();
+        debug.AddComponent<DebugStarsView>();
+        debug.AddComponent<DebugTurnsLeftView>();
     }
 
     // Touches the screen where the board shows cell (col, row); null when done, else why not.

@@ -29,6 +29,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheWinLevelCheatEndsARunningLevelAsAWin()
+        {
+            Scenes.Register();
+            Scenes.Boot();
+            Host.Run(1f);
+            Assert.Equal("Game", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+
+            new WinLevelCheat().Execute();
+            Host.Run(3f);
+
+            Player player = BackendAdapter.Instance.GetPlayer();
+            Assert.Equal(1, player.progress);
+            Assert.Equal(3, player.starsCollected);
+        }
+
+        [Fact]
         public void AnOtherGamesButtonOpensItsLink()
         {
             new GameObject("EventSystem").AddComponent<EventSystem>();
