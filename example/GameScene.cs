@@ -28,7 +28,6 @@ public static partial class Scenes
         var camera = MainCamera();
         camera.transform.position = new Vector3(0f, -5f, -10f);
         Make("EventSystem").AddComponent<EventSystem>();
-        Make("AssetDependencies").AddComponent<AssetDependencies>();
         Chapter();
         Set(Make("InputManager").AddComponent<InputManager>(), "listeners", ScriptableObject.CreateInstance<InputListenerSet>());
         var prefabs = Make("Prefabs");
