@@ -59,6 +59,7 @@ public static partial class Scenes
         var bottom = Strip("Bottom", canvas, 0f);
         for (int i = 0; i < boosters.Length; i++)
             Booster(i, bottom);
+        TutorialViews(board, (RectTransform)top, bottom.GetComponentsInChildren<BoosterButton>(true).Select(b => (RectTransform)b.transform).ToArray());
 
         var logo = Make("Logo").AddComponent<LogoAnimationController>();
         var animator = logo.gameObject.AddComponent<Animator>();
