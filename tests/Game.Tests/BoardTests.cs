@@ -20,13 +20,21 @@ namespace Game.Tests
             Scenes.Register();
         }
 
-        // Boots into a level: a new player is put in level 1; with progress, the level is started as the menu starts it.
-        private void StartLevel(int progress = 0, string inventory = "")
+        // Saves a player with that progress, two of that item and level 1's tutorial played.
+        internal static void SavePlayer(int progress, string inventory = "")
         {
-            if (progress > 0)
+            var player = File.ReadAllText(Path.Combine(Host.DataFolder, "JSON/1/player.json")).Replace("\"progress\": 0", "\"progress\": " + progress);
+            File.WriteAllText(Path.Combine(Host.PersistentDataPath, "PVPlugin.cache.player-1"),
+                player.Replace("\"" + inventory + "\": 0", "\"" + inventory + "\": 2").Replace("\"tutorialIdxPlayed\": []", "\"tutorialIdxPlayed\": [0]"));
+        }
+
+        // Boots into a level: a new player is put in level 1 (with its tutorial unless that is played); with progress, the level is
+        // started as the menu starts it.
+        internal static void StartLevel(int progress = 0, string inventory = "", bool tutorial = false)
+        {
+            if (!tutorial)
             {
-                var player = File.ReadAllText(Path.Combine(Host.DataFolder, "JSON/1/player.json")).Replace("\"progress\": 0", "\"progress\": " + progress);
-                File.WriteAllText(Path.Combine(Host.PersistentDataPath, "PVPlugin.cache.player-1"), player.Replace("\"" + inventory + "\": 0", "\"" + inventory + "\": 2"));
+                SavePlayer(progress, inventory);
             }
             Scenes.Boot();
             if (progress > 0)
@@ -46,7 +54,7 @@ namespace Game.Tests
         private static string Text(string name) => Object.FindObjectsOfType<TextMeshProUGUI>().First(t => t.name == name).text;
 
         // Taps the cell and plays until the board's animations are over (false when none began within ten seconds).
-        private static bool Tap(int x, int y)
+        internal static bool Tap(int x, int y)
         {
             bool done = false;
             Notifications.RegisterOneShot("VisualEventsDone", _ => done = true);
