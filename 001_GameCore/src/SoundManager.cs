@@ -1,9 +1,9 @@
 /*
  * Plays the game's sounds and music by name. There is no audio output here: it keeps which music
- * plays and the last sound played. "ToggleSound" and "ToggleMusic" set the player's sound and music
- * settings, which it follows: with sound off no sound plays, with music off no music plays until it
- * is on again.
+ * plays and the last sound played. It follows the player's music and sound settings, which
+ * "ToggleMusic" and "ToggleSound" (the new setting) change through the backend.
  */
+using Logic.Events;
 using MidaVel.Plugin.Backend;
 using UnityEngine;
 
@@ -11,25 +11,35 @@ public class SoundManager : Singleton<SoundManager>
 {
     private string music;
 
+    /// <summary>
+    /// None while the player has the music off.
+    /// </summary>
     public string Music { get { return Player == null || Player.music ? music : null; } }
     public string LastSound { get; private set; }
 
     private static Player Player { get { return BackendAdapter.Instance != null ? BackendAdapter.Instance.GetPlayer() : null; } }
 
-    private void OnEnable()
+    private void Awake()
     {
-        Notifications.Instance.Register("ToggleSound", ToggleSound);
         Notifications.Instance.Register("ToggleMusic", ToggleMusic);
+        Notifications.Instance.Register("ToggleSound", ToggleSound);
     }
 
-    private void OnDisable()
+    private void OnDestroy()
     {
-        Notifications.Instance.Unregister("ToggleSound", ToggleSound);
         Notifications.Instance.Unregister("ToggleMusic", ToggleMusic);
+        Notifications.Instance.Unregister("ToggleSound", ToggleSound);
     }
 
-    private void ToggleSound(object payload) => Player.sound = (bool)payload;
-    private void ToggleMusic(object payload) => Player.music = (bool)payload;
+    private void ToggleMusic(object on)
+    {
+        Notifications.Instance.DispatchGameEvent(new SoundSettingsEvent { key = "music", on = (bool)on });
+    }
+
+    private void ToggleSound(object on)
+    {
+        Notifications.Instance.DispatchGameEvent(new SoundSettingsEvent { key = "sound", on = (bool)on });
+    }
 
     public void PlaySound(string soundName, float? pitch = null)
     {
