@@ -55,7 +55,8 @@ public static partial class Scenes
         var top = Strip("Top", canvas, 1f);
         Objectives(top, cache, prefabs.transform);
         Set(Make("MoveCounter", top).AddComponent<MoveCounter>(), "turnsTMP", Text("Turns", top, ""));
-        Make("PauseButton", top).AddComponent<PauseButton>().button = Button("Pause", top, "Pause");
+        var pause = Button("Pause", top, "Pause");
+        pause.gameObject.AddComponent<PauseButton>().button = pause;
         var bottom = Strip("Bottom", canvas, 0f);
         for (int i = 0; i < boosters.Length; i++)
             Booster(i, bottom);

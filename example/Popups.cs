@@ -49,7 +49,13 @@ public static partial class Scenes
     static void StartLevel(StartLevelPopup popup)
     {
         popup.Header = Text("Header", popup.transform, "Level {0}");
-        var boosters = popup.boosterButtons = Make("Boosters", popup.transform).AddComponent<BoosterButtonController>();
+        popup.boosterButtons = BoosterToggles(popup.transform);
+    }
+
+    // The three pre-game boosters to choose: a button each with its count, chosen mark and buy overlay.
+    static BoosterButtonController BoosterToggles(Transform parent)
+    {
+        var boosters = Make("Boosters", parent).AddComponent<BoosterButtonController>();
         var names = new[] { "BoosterBomb", "BoosterArrow", "BoosterAcorn" };
         boosters.boosterButtons = new Button[3];
         boosters.boosterLabel = new GameObject[3];
@@ -71,6 +77,7 @@ public static partial class Scenes
         }
         Set(boosters, "buyOverlays", overlays);
         Set(boosters, "boosterIcons", icons);
+        return boosters;
     }
 
     static void BuyBooster(BuyBoosterPopup popup)
