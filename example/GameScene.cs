@@ -57,7 +57,8 @@ public static partial class Scenes
         Set(Make("MoveCounter", top).AddComponent<MoveCounter>(), "turnsTMP", Text("Turns", top, ""));
         var stars = Make("StarScore", top).AddComponent<RectTransform>().gameObject.AddComponent<StarScoreView>();
         stars.starViews = Enumerable.Range(0, 3).Select(i => Make("Star" + i, stars.transform).AddComponent<RectTransform>().gameObject.AddComponent<SingleStarView>()).ToArray();
-        Make("PauseButton", top).AddComponent<PauseButton>().button = Button("Pause", top, "Pause");
+        var pause = Button("Pause", top, "Pause");
+        pause.gameObject.AddComponent<PauseButton>().button = pause;
         var bottom = Strip("Bottom", canvas, 0f);
         for (int i = 0; i < boosters.Length; i++)
             Booster(i, bottom);
