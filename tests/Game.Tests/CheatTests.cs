@@ -42,6 +42,7 @@ namespace Game.Tests
             Player player = BackendAdapter.Instance.GetPlayer();
             Assert.Equal(1, player.progress);
             Assert.Equal(3, player.starsCollected);
+            Assert.Contains("GameWonRocketsOverlayPopup", Host.OpenPopups());
         }
 
         [Fact]
