@@ -10,6 +10,15 @@ namespace GameCore
 {
     public class Piece : MonoBehaviour, IPiece
     {
+        /// <summary>
+        /// The range of the power pieces' tile values (rockets, bomb, acorns), as PieceHelper.IsPowerPiece has it.
+        /// </summary>
+        public static class TYPE
+        {
+            public const int RANDOM = (int)TileType.rocket_horizontal;
+            public const int WILDCARD = (int)TileType.acorn_color_5;
+        }
+
         [SerializeField] protected PieceType layer;
         protected int type;
 
