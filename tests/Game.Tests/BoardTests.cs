@@ -68,7 +68,7 @@ namespace Game.Tests
         }
 
         // Changes a tile in the engine and on both boards, as the end of a level puts its rockets.
-        private static void Paint(int x, int y, int tile)
+        internal static void Paint(int x, int y, int tile)
         {
             Object.FindObjectOfType<BlastEngine>().SetTile((uint)(y * Width + x), 0, (uint)tile);
             foreach (var board in Object.FindObjectsOfType<BoardView>())
@@ -77,7 +77,7 @@ namespace Game.Tests
             }
         }
 
-        private static int FindCell(bool inGroup)
+        internal static int FindCell(bool inGroup)
         {
             var tiles = Tiles(Live);
             return Enumerable.Range(Width, tiles.Length - Width).Last(i => inGroup == new[] { i - 1, i + 1, i - Width, i + Width }
