@@ -55,10 +55,14 @@ public static partial class Scenes
         var top = Strip("Top", canvas, 1f);
         Objectives(top, cache, prefabs.transform);
         Set(Make("MoveCounter", top).AddComponent<MoveCounter>(), "turnsTMP", Text("Turns", top, ""));
-        Make("PauseButton", top).AddComponent<PauseButton>().button = Button("Pause", top, "Pause");
+        var stars = Make("StarScore", top).AddComponent<RectTransform>().gameObject.AddComponent<StarScoreView>();
+        stars.starViews = Enumerable.Range(0, 3).Select(i => Make("Star" + i, stars.transform).AddComponent<RectTransform>().gameObject.AddComponent<SingleStarView>()).ToArray();
+        var pause = Button("Pause", top, "Pause");
+        pause.gameObject.AddComponent<PauseButton>().button = pause;
         var bottom = Strip("Bottom", canvas, 0f);
         for (int i = 0; i < boosters.Length; i++)
             Booster(i, bottom);
+        TutorialViews(board, (RectTransform)top, bottom.GetComponentsInChildren<BoosterButton>(true).Select(b => (RectTransform)b.transform).ToArray());
 
         var logo = Make("Logo").AddComponent<LogoAnimationController>();
         var animator = logo.gameObject.AddComponent<Animator>();
@@ -70,6 +74,17 @@ public static partial class Scenes
         var winCanvas = Make("WinCanvas", win.transform);
         winCanvas.SetActive(false);
         Set(win, "canvas", winCanvas);
+        var squirrels = Make("Squirrels").AddComponent<Squirrels>();
+        for (int i = 0; i < 3; i++)
+        {
+            squirrels.squirrels.Add(Make("Squirrel" + i, squirrels.transform).AddComponent<Animator>());
+            squirrels.squirrels[i].gameObject.AddComponent<Squirrel>();
+            squirrels.squirrelPositions.Add(Make("SquirrelPosition" + i, squirrels.transform).transform);
+        }
+        var debug = Make("DebugViews");
+        debug.AddComponent<DebugObjectivesView>();
+        debug.AddComponent<DebugStarsView>();
+        debug.AddComponent<DebugTurnsLeftView>();
     }
 
     // Touches the screen where the board shows cell (col, row); null when done, else why not.
