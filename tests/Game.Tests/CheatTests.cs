@@ -1,10 +1,7 @@
-// The cheats run on the started backend (the cheat menu that would run them stays off), and the other-games buttons.
-using System.Collections.Generic;
+// The cheats run on the started backend (the cheat menu that would run them stays off).
 using MidaVel.Plugin.Backend;
 using StandIn;
 using UnityEngine;
-using UnityEngine.EventSystems;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -43,31 +40,6 @@ namespace Game.Tests
             Assert.Equal(1, player.progress);
             Assert.Equal(3, player.starsCollected);
             Assert.Contains("GameWonRocketsOverlayPopup", Host.OpenPopups());
-        }
-
-        [Fact]
-        public void AnOtherGamesButtonOpensItsLink()
-        {
-            new GameObject("EventSystem").AddComponent<EventSystem>();
-            var canvas = new GameObject("Canvas");
-            canvas.AddComponent<Canvas>();
-            canvas.AddComponent<GraphicRaycaster>();
-            var games = new List<OpenOtherGames.OtherGamesList>();
-            foreach (var name in new[] { "Store", "Tracked" })
-            {
-                var button = new GameObject(name);
-                button.AddComponent<RectTransform>().sizeDelta = new Vector2(100, 50);
-                button.transform.SetParent(canvas.transform, false);
-                button.AddComponent<Image>();
-                games.Add(new OpenOtherGames.OtherGamesList { AndroidID = "com.example.other", useAdjustLink = name == "Tracked",
-                    adjustLink = "https://example.com/track", gameButton = button.AddComponent<Button>() });
-            }
-            canvas.AddComponent<OpenOtherGames>().otherGamesLists = games;
-            Host.Frame();
-
-            Assert.Null(Host.Press("Store"));
-            Assert.Null(Host.Press("Tracked"));
-            Assert.Equal(new[] { "market://details?id=com.example.other", "https://example.com/track" }, Host.OpenedUrls);
         }
     }
 }

@@ -168,5 +168,13 @@ namespace Game.Tests
             Assert.Contains("ComingSoon", Host.Buttons());
             Assert.DoesNotContain("Play", Host.Buttons());
         }
+
+        [Fact]
+        public void TheOtherGamesButtonOpensItsLink()
+        {
+            Menu(("progress", 3));
+            Press("OtherGame");
+            Assert.Equal(new[] { "market://details?id=com.example.othergame" }, Host.OpenedUrls);
+        }
     }
 }
