@@ -146,7 +146,6 @@ namespace UnityEngine
         double end;
 
         public AudioClip clip { get; set; }
-        public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
         public bool isPlaying { get { return Time.now < end; } }
