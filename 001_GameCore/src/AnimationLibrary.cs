@@ -1,7 +1,7 @@
 /*
- * The animation paths an AnimateTo can play.
+ * The class whose const strings the inspector's ConstStringPicker offers for an animation path;
+ * nothing reads them at run time, so it holds none.
  */
 public static class AnimationLibrary
 {
-    public const string CoinReward = "Animations/Coins/CoinReward";
 }

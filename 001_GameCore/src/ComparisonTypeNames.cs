@@ -1,11 +1,7 @@
 /*
- * The comparisons a Condition can make between a player value and its IntValue.
+ * The class whose const strings the inspector's ConstStringPicker offers for a Condition's
+ * comparison; nothing reads them at run time (Condition compares by the literal), so it holds none.
  */
 public static class ComparisonTypeNames
 {
-    public const string Equal = "==";
-    public const string Greater = ">";
-    public const string Less = "<";
-    public const string GreaterOrEqual = ">=";
-    public const string LessOrEqual = "<=";
 }
