@@ -140,24 +140,8 @@ namespace UnityEngine
         }
     }
 
-    // Plays nothing; a clip counts as playing for its length, or until stopped when it loops.
+    // Plays nothing; the game only requires it on an object and hands it to a VideoPlayer.
     public sealed class AudioSource : Behaviour
     {
-        double end;
-
-        public AudioClip clip { get; set; }
-        public float pitch { get; set; } = 1f;
-        public bool loop { get; set; }
-        public bool isPlaying { get { return Time.now < end; } }
-
-        public void Play()
-        {
-            end = clip == null ? 0 : loop ? double.PositiveInfinity : Time.now + clip.length;
-        }
-
-        public void Stop()
-        {
-            end = 0;
-        }
     }
 }

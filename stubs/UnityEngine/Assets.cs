@@ -1,4 +1,4 @@
-// Stands in for UnityEngine's asset classes (Sprite, Texture, Texture2D, Material, AudioClip, AnimationClip, Mesh) and UnityEngine.Video.VideoClip: data holders, blank unless a builder fills them.
+// Stands in for UnityEngine's asset classes (Sprite, Texture, Texture2D, Material, AnimationClip, Mesh) and UnityEngine.Video.VideoClip: data holders, blank unless a builder fills them.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -33,12 +33,6 @@ namespace UnityEngine
         {
             ints[name] = value;
         }
-    }
-
-    // Sound data: only its length matters here.
-    public sealed class AudioClip : Object
-    {
-        public float length;
     }
 
     // An animation clip with a length in seconds (blank: 0; a resource file gives it as {"length": …}); sampling has nothing to draw.
