@@ -127,16 +127,13 @@ namespace UnityEngine
     public sealed class ParticleSystem : Component
     {
         public Color startColor { get; set; } = Color.white;
-        public bool isPlaying { get; private set; }
 
         public void Play()
         {
-            isPlaying = true;
         }
 
         public void Stop()
         {
-            isPlaying = false;
         }
     }
 

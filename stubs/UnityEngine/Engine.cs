@@ -108,7 +108,7 @@ namespace UnityEngine
         public int height { get; set; }
     }
 
-    // The screen the host pretends to have (Host.SetScreen).
+    // The screen the host pretends to have.
     public static class Screen
     {
         internal static int w = 1080, h = 1920;

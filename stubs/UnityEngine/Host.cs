@@ -88,13 +88,6 @@ namespace StandIn
             prefabBuilders[resourcePath] = builder;
         }
 
-        // Sets the screen size Screen reports.
-        public static void SetScreen(int width, int height)
-        {
-            Screen.w = width;
-            Screen.h = height;
-        }
-
         // Builds a scene at once, makes it the active scene and activates it (the player's first scene).
         public static void LoadScene(string name)
         {
@@ -149,12 +142,6 @@ namespace StandIn
         {
             for (int i = (int)Math.Ceiling(seconds / Step - 1e-4); i > 0; i--)
                 Frame();
-        }
-
-        // Sends OnApplicationPause(paused) to every active behaviour.
-        public static void Pause(bool paused)
-        {
-            Message("OnApplicationPause", paused);
         }
 
         // Sends OnApplicationQuit to every active behaviour, as the player does when it closes.
