@@ -67,7 +67,7 @@ enum { H_INTERNAL, H_MATCH, H_HROCKET, H_VROCKET, H_BOMB, H_ACORN,              
     H_CROSSROCKET = 11, H_MEGABOMB, H_ROCKET_BOMB, H_ROCKET_ACORN, H_BOMB_ACORN, H_ACORN_ACORN,
     H_DRILL = 18, H_KATANA, H_SHURIKEN, H_WRECKING_BALL, H_SHUFFLE = 23, H_TRIGGER_SWAP = 31 };
 
-static u32 W, H, N, *board, *saved, *fired, *seen, *order, *tiles, *created, ncreated;
+static u32 W, H, N, *board, *saved, *fired, *seen, *order, *tiles, *created, *made, ncreated; /* made: the type of each created piece */
 static u32 colour, slimed;                        /* colour of the blast hitting its neighbours (0: any), a slime was hit */
 static u32 allowed[64], nallowed, rng = 1;
 static EventOut *queue, *out;                     /* queue: the move's events, type 0 = end of a step */
@@ -240,7 +240,7 @@ static void blast(u32 p)
     if (n >= 9) piece = T_BOMB + TILE(p);
     else if (n >= 7) piece = T_BOMB;
     else if (n >= 5) piece = x1 - x0 >= y1 - y0 ? T_HROCKET : T_VROCKET;
-    if (piece) created[ncreated++] = p;
+    if (piece) { made[ncreated] = piece; created[ncreated++] = p; }
     colour = TILE(p);
     morph(p, piece, H_MATCH, p);
     for (k = 1; k < n; k++) morph(order[k], 0, H_MATCH, p);
@@ -341,8 +341,8 @@ void Initialize(u32 w, u32 h, const u32 *level, u32 n, const u32 *allowed_tiles)
     u32 i;
     Shutdown();
     W = w; H = h; N = w * h;
-    board = calloc(N * 13 + 1, sizeof(u32));
-    saved = board + N * 4; fired = saved + N * 4; seen = fired + N; order = seen + N; tiles = order + N; created = tiles + N;
+    board = calloc(N * 14 + 1, sizeof(u32));
+    saved = board + N * 4; fired = saved + N * 4; seen = fired + N; order = seen + N; tiles = order + N; created = tiles + N; made = created + N;
     out = calloc(N + 1, sizeof(EventOut));
     memcpy(board, level, N * 4 * sizeof(u32));
     for (nallowed = i = 0; i < n && nallowed < 64; i++) if (basic(allowed_tiles[i])) allowed[nallowed++] = allowed_tiles[i];
@@ -392,7 +392,7 @@ void PutEvent(const EventIn *e)
         step();
         if (!moves()) shuffle(H_SHUFFLE);
         for (k = 0; falls && k < ncreated; k++) {
-            EventOut c = { EV_PIECE_CREATED, created[k], created[k], 0, 0, TILE(created[k]), 0, 0, TILE(created[k]), 0, H_INTERNAL, created[k] };
+            EventOut c = { EV_PIECE_CREATED, created[k], created[k], 0, 0, made[k], 0, 0, made[k], 0, H_INTERNAL, created[k] };
             push(c);
         }
     }

@@ -85,10 +85,10 @@ namespace Game.Tests
         [Fact]
         public void AGroupOfFiveLeavesARocketThatClearsItsRowWhenTapped()
         {
-            Start(5, new uint[] { 6 }, 1, 2, 3, 4, 5, 2, 3, 4, 5, 1, 1, 1, 1, 1, 1);
-            var made = Play(2, 3);
-            Assert.Equal("1 17>17 1>7", Moves(made, 1)[0]);
-            Assert.Contains(made.rawEvents, e => e.type == (uint)EventOutType.piece_created && e.idx == 17 && e.tile_type == (uint)TileType.rocket_horizontal);
+            Start(5, new uint[] { 6 }, 2, 3, 4, 5, 2, 3, 4, 1, 2, 3, 1, 1, 1, 1, 4);
+            var made = Play(2, 2);
+            Assert.Equal("1 12>12 1>7", Moves(made, 1)[0]);
+            Assert.Contains(made.rawEvents, e => e.type == (uint)EventOutType.piece_created && e.tile_type == (uint)TileType.rocket_horizontal);
 
             var fired = Play(2, 3).events[0];
             Assert.Equal(TriggerType.rocket_horizontal, fired.triggerType);
