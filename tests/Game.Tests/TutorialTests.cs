@@ -54,6 +54,12 @@ namespace Game.Tests
             Host.Run(1f);
             Assert.False(hole.gameObject.activeInHierarchy);
             Assert.True(PVStorage.GetBool("Menu Tutorial Completed"));
+
+            LoadManager.Instance.LoadScene("Splash");
+            Host.Run(3f);
+            Assert.Contains("Play", Host.Buttons());
+            Assert.DoesNotContain(Host.Texts(), t => t.StartsWith("TutorialHintText"));
+            Assert.Null(Object.FindObjectOfType<TutorialFaderCircle>());
         }
     }
 }
