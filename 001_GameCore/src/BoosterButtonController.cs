@@ -64,6 +64,9 @@ public class BoosterButtonController : MonoBehaviour
             }
 
             boosterLabel[i].GetComponent<TextMeshProUGUI>().text = boosterCount[i].ToString();
+            boosterLabel[i].SetActive(true);
+            boosterButtonActiveBg[i].SetActive(false);
+            checkMarks[i].SetActive(false);
 
             if (boosterCount[i] == 0)
             {

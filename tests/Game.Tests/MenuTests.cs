@@ -61,8 +61,10 @@ namespace Game.Tests
         [Fact]
         public void ABoosterIsBoughtForCoinsAndRefusedWithoutThem()
         {
-            var player = Menu(("progress", 4), ("coins", 250));
+            var player = Menu(("progress", 4), ("coins", 250), ("BoosterArrow", 1));
             Press("Play");
+            Press("BoosterArrow");
+            Assert.Equal("chosen", Text("BoosterArrowChosen"));
             Press("BoosterBomb");
             Assert.Equal(new[] { "StartLevelPopup", "BuyBoosterPopup" }, Host.OpenPopups());
             Assert.Equal("200", Text("Cost"));
@@ -70,6 +72,8 @@ namespace Game.Tests
             Assert.Equal(3, player.inventory["BoosterBomb"]);
             Assert.Equal(50, player.inventory["coins"]);
             Assert.Equal("3", Text("BoosterBombText"));
+            Assert.Null(Text("BoosterArrowChosen"));
+            Assert.Equal("1", Text("BoosterArrowText"));
             Press("BoosterAcorn");
             Assert.Equal("Not enough coins", Text("CantAfford"));
             Press("buyButton");
