@@ -53,7 +53,7 @@ public static partial class Scenes
 
         var canvas = Canvas("GameUI").transform;
         var top = Strip("Top", canvas, 1f);
-        Objectives(top, cache, prefabs.transform);
+        var objectives = Objectives(top, cache, prefabs.transform);
         Set(Make("MoveCounter", top).AddComponent<MoveCounter>(), "turnsTMP", Text("Turns", top, ""));
         var stars = Make("StarScore", top).AddComponent<RectTransform>().gameObject.AddComponent<StarScoreView>();
         stars.starViews = Enumerable.Range(0, 3).Select(i => Make("Star" + i, stars.transform).AddComponent<RectTransform>().gameObject.AddComponent<SingleStarView>()).ToArray();
@@ -62,7 +62,7 @@ public static partial class Scenes
         var bottom = Strip("Bottom", canvas, 0f);
         for (int i = 0; i < boosters.Length; i++)
             Booster(i, bottom);
-        TutorialViews(board, (RectTransform)top, bottom.GetComponentsInChildren<BoosterButton>(true).Select(b => (RectTransform)b.transform).ToArray());
+        TutorialViews(board, objectives, bottom.GetComponentsInChildren<BoosterButton>(true).Select(b => (RectTransform)b.transform).ToArray());
 
         var logo = Make("Logo").AddComponent<LogoAnimationController>();
         var animator = logo.gameObject.AddComponent<Animator>();
@@ -178,10 +178,13 @@ public static partial class Scenes
         return data;
     }
 
-    // The goals: three slots of a picture, the count left and a check mark, and the flying tiles and popcorn.
-    static void Objectives(Transform parent, GamePieceCache cache, Transform prefabs)
+    // The goals: three slots of a picture, the count left and a check mark, and the flying tiles and popcorn. Returns the
+    // goals' rect, which the tutorial's overlay cuts out.
+    static RectTransform Objectives(Transform parent, GamePieceCache cache, Transform prefabs)
     {
-        var view = Make("ObjectivesView", parent).AddComponent<ObjectivesView>();
+        var rect = Make("ObjectivesView", parent).AddComponent<RectTransform>();
+        rect.sizeDelta = new Vector2(450f, 200f);
+        var view = rect.gameObject.AddComponent<ObjectivesView>();
         view.cache = cache;
         view.currentObjectives = new GameObject[3];
         view.ObjectiveImages = new Image[3];
@@ -201,6 +204,7 @@ public static partial class Scenes
         view.tempTile = view.ghostFlyTile = view.poopFlyTile = fly;
         view.popcornController = Make("PopCorn", prefabs);
         view.popcornController.AddComponent<PopCornController>();
+        return rect;
     }
 
     // A booster button: its backgrounds (normal, chosen, locked), the buy overlay, its picture and how many the player has.

@@ -26,7 +26,8 @@ public static partial class Scenes
     }
 
     // Registers a popup prefab under "Popups/<class name>": a root with a Canvas and a GraphicRaycaster, the popup
-    // without in and out animations, and for each named field a child PopupButton of that name (press it by the name);
+    // without in and out animations, a full-screen background that catches the pointer so that nothing under the popup
+    // gets it, and for each named field a child PopupButton of that name (press it by the name);
     // fill then adds what else the popup reads. Fields left empty get blanks.
     public static void Popup<T>(Action<T> fill, params string[] buttons) where T : Popup
     {
@@ -34,6 +35,10 @@ public static partial class Scenes
         {
             var popup = Canvas(typeof(T).Name).gameObject.AddComponent<T>();
             popup.animateIn = popup.animateOut = false;
+            var background = Make("Background", popup.transform).AddComponent<Image>().rectTransform;
+            background.anchorMin = Vector2.zero;
+            background.anchorMax = Vector2.one;
+            background.sizeDelta = Vector2.zero;
             foreach (var name in buttons)
             {
                 var button = Make(name, popup.transform).AddComponent<PopupButton>();
@@ -168,6 +173,7 @@ public static partial class Scenes
         star.starProgressText = Text("StarCount", star.progressBarParent.transform, "");
         star.starProgressTextShadow = Text("StarCountShadow", star.progressBarParent.transform, "");
         star.openText = Text("StarQuestOpen", star.transform, "Open!");
+        star.openText.gameObject.SetActive(false);
         var emoji = Make("EmojiQuest", canvas).AddComponent<EmojiQuestButton>();
         emoji.imageButton = Button("EmojiQuestButton", emoji.transform, "");
         emoji.levelText = Text("EmojiQuestLevel", emoji.transform, "");

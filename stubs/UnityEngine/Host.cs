@@ -25,6 +25,8 @@ namespace StandIn
 
         // Game seconds per frame.
         public const float Step = 1f / 60f;
+        // Frames a scene load or unload takes.
+        const int OpFrames = 4;
 
         // Frames run since the last Reset.
         public static int FrameCount { get; private set; }
@@ -99,10 +101,13 @@ namespace StandIn
         {
             FrameCount++;
             Time.now += Step;
-            var ops = sceneOps.ToArray();
-            sceneOps.Clear();
-            foreach (var (name, load, op) in ops)
+            // A scene operation takes OpFrames frames, its progress rising before it is done.
+            foreach (var (name, load, op) in sceneOps.ToArray())
             {
+                op.progress += 1f / OpFrames;
+                if (op.progress < 1f)
+                    continue;
+                sceneOps.RemoveAll(o => o.op == op);
                 if (load)
                     BuildScene(name, false);
                 else

@@ -50,13 +50,15 @@ namespace Game.Tests
         public void LoadScreenIsUpDuringTheChangeOnly()
         {
             Host.LoadScene("Preload");
-            bool seen = false;
+            bool seen = false, moved = false;
             while (Host.FrameCount < 3600 && (SceneManager.GetActiveScene().name != "Game" || SceneManager.GetSceneByName("LoadScreen").isLoaded))
             {
                 Host.Frame();
                 seen |= SceneManager.GetSceneByName("LoadScreen").isLoaded && SceneManager.GetSceneByName("Game").isLoaded;
+                moved |= Object.FindObjectOfType<SlicedSpriteProgressBar>()?.Progress > 0f;
             }
             Assert.True(seen);
+            Assert.True(moved);
             Assert.False(SceneManager.GetSceneByName("LoadScreen").isLoaded);
             Assert.Empty(Object.FindObjectsOfType<SceneTransition>());
         }

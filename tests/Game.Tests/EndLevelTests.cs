@@ -89,6 +89,12 @@ namespace Game.Tests
             int cell = BoardTests.FindCell(true);
             Assert.Null(Host.Press("Pause"));
             Assert.False(BoardTests.Tap(cell % 9, cell / 9));
+            // The quit warning covers the board, though hiding the pause popup turns input back on.
+            Assert.Null(Host.Press("quitButton"));
+            Host.Frame();
+            Assert.False(BoardTests.Tap(cell % 9, cell / 9));
+            Assert.Null(Host.Press("closeButton"));
+            Assert.Null(Host.Press("Pause"));
             Assert.Null(Host.Press("resumeButton"));
             Assert.True(BoardTests.Tap(cell % 9, cell / 9));
         }
