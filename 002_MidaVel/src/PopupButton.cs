@@ -11,6 +11,7 @@ public class PopupButton : Button
     public float reactivationDelay = 1f;
     public bool setToInactiveOnClick=false;
     public bool stayInactive = false;
+    bool reactivating;
     public string uiAction
     {
         get
@@ -31,6 +32,12 @@ public class PopupButton : Button
     protected override void OnDisable()
     {
         base.OnDisable();
+        // The delay's coroutine ends with the disabling: the button is made interactable again here.
+        if (reactivating)
+        {
+            reactivating = false;
+            interactable = true;
+        }
         Notifications.Instance.Unregister("Add UI Action", ActivateUIAction);
         Notifications.Instance.Unregister("Remove UI Action", DeactivateUIAction);
     }
@@ -96,7 +103,9 @@ public class PopupButton : Button
     IEnumerator SetButtonStatusCO(float time)
     {
         interactable = false;
+        reactivating = true;
         yield return new WaitForSeconds(time);
+        reactivating = false;
         interactable = true;
     }
 }

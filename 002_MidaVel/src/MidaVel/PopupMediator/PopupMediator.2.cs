@@ -197,6 +197,8 @@ namespace MidaVel.PopupMediator
             if (!popupCache.ContainsKey(parameters.PopupName))
             {
                 LoadPopup(parameters.PopupName);
+                if (!popupCache.ContainsKey(parameters.PopupName))
+                    return;
             }
 
             OpenPopup(popupCache[parameters.PopupName], parameters.ViewObject, parameters.ParentFlow);

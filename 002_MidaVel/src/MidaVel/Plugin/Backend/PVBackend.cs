@@ -190,7 +190,7 @@ namespace MidaVel.Plugin.Backend
 			Notifications.Instance.Dispatch(NotificationIds.BackendInitialized);
 
 			if (callback != null)
-				callback(false);
+				callback(true);
 		}
 
 		void OnGameEvent(object payload)
@@ -259,6 +259,7 @@ namespace MidaVel.Plugin.Backend
 		/// <param name="time">Event Timestamp</param>
 		void ExecuteTimers(long time)
 		{
+			this.Time = time;
 			// Each timer has its own try, so a failing timer is logged and the others still tick.
 			for (int index = 0; index < gameTimers.Length; index++)
 			{
@@ -316,8 +317,8 @@ namespace MidaVel.Plugin.Backend
 			}
 			foreach (IPlayerEvent e in playerEvents)
 			{
-				// Time is set only in SendEvent, so events from a timer tick carry the time of the
-				// most recent game event rather than the tick time.
+				// Time is set in SendEvent and ExecuteTimers, so events from a timer tick carry the
+				// tick time.
 				e.Time = Time;
 				e.Execute(this);
 			}
@@ -539,11 +540,12 @@ namespace MidaVel.Plugin.Backend
 				try {
 					bool fileExists = File.Exists(mapEventsLogFile[pvEventsActiveLogFile]);
 					string prefix = fileExists?"":"[";
-					StreamWriter sw = new StreamWriter(mapEventsLogFile[pvEventsActiveLogFile], fileExists);
-					// Wraps the event with the game's event version and the current Time.
-					GameEventWrapper evtwrap = new GameEventWrapper(evt, gameVersion.EventVersion, this.Time);
-					sw.Write(prefix+JsonMapper.ToJson(evtwrap)+",");
-					sw.Close();
+					using (StreamWriter sw = new StreamWriter(mapEventsLogFile[pvEventsActiveLogFile], fileExists))
+					{
+						// Wraps the event with the game's event version and the current Time.
+						GameEventWrapper evtwrap = new GameEventWrapper(evt, gameVersion.EventVersion, this.Time);
+						sw.Write(prefix+JsonMapper.ToJson(evtwrap)+",");
+					}
 					retries=0;
 				} catch(Exception e) {
 					--retries;

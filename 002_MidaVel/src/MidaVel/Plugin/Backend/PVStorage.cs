@@ -20,7 +20,7 @@ namespace MidaVel.Plugin.Backend
         {
             SetString(key, val.ToString());
         }
-        public static void SetLong(string key, int val)
+        public static void SetLong(string key, long val)
         {
             SetString(key, val.ToString());
         }
