@@ -36,9 +36,16 @@ public class HoldManager
         listeners.OnHoldStarted(touchData);
     }
 
-    public void OnTouchUp()
+    public void OnTouchUp(TouchData touchData)
     {
-        activeHoldables.Clear();
+        for (int i = activeHoldables.Count - 1; i >= 0; --i)
+        {
+            if (activeHoldables[i].fingerId == touchData.FingerID)
+            {
+                activeHoldables[i].holdable.OnTouchExit(touchData);
+                activeHoldables.RemoveAt(i);
+            }
+        }
     }
 
     public void OnTouchDownHit(IHoldable holdable, TouchData touchData)

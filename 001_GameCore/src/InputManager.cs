@@ -228,7 +228,7 @@ public class InputManager : Singleton<InputManager>
 		clickManager.OnTouchUp(touchData);
 
 		dragManager.OnTouchUp(touchData, deltaTime);
-		holdManager.OnTouchUp();
+		holdManager.OnTouchUp(touchData);
 	}
 
 	private void TouchMoved(TouchData touchData, float deltaTime)

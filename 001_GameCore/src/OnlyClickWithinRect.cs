@@ -17,6 +17,6 @@ public class OnlyClickWithinRect : MonoBehaviour, ICanvasRaycastFilter
 
     public bool GetValidClickPoint(Vector2 screenPoint, Camera camera)
     {
-        return RectTransformUtility.RectangleContainsScreenPoint(rt, screenPoint);
+        return RectTransformUtility.RectangleContainsScreenPoint(rt, screenPoint, camera);
     }
 }

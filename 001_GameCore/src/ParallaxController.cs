@@ -78,8 +78,8 @@ public class ParallaxController : MonoBehaviour, IDraggable, IInteractable
 	//-------------------------------------------------------------------------
 	private void Awake()
 	{
-		boxCollider = GetComponent<BoxCollider>();
 		ResetCollider();
+		boxCollider = GetComponent<BoxCollider>();
 		// Each layer's extents become its bounds size minus the collider size, which is how far
 		// that layer can slide.
 		foreach(var layer in layers) layer.UpdateScrollAreaSize(boxCollider.size);

@@ -101,10 +101,10 @@ public class SimpleGridLayout : LayoutGroup
         }
 
         //after the last element, we must make the running vertival height return its full height... 
-        runningPosY -= runningHeight + verticalSpacing;
+        runningPosY -= runningHeight;
 
         rectTransform.sizeDelta = new Vector2(rectTransform.sizeDelta.x, runningPosY * -1);
-        m_preferedHeight = runningPosY;
+        m_preferedHeight = runningPosY * -1;
     }
 
     #region ILayoutElement Interface

@@ -111,7 +111,7 @@ public class SimpleLayoutGroup : UIBehaviour, ILayoutGroup
         {
             RectTransform child = transform.GetChild(i).GetComponent<RectTransform>();
 
-            if (IsActive())
+            if (IsActive() && child.gameObject.activeInHierarchy)
             {
                 // Enable these to update live in editor.
                 // However enabling them also exposes a Unity editor bug, where holding down of the

@@ -54,9 +54,9 @@ public class TextAnimation : MonoBehaviour
 
     public void PlayAnimationFixedTime(float time, TextMeshProUGUI textToFormat, int endValue, int startValue = 0, string sound = null, int soundInterval = 1000, float pitchIncrease = 0.001f, System.Action callback = null, bool bounceOnDone = true)
     {
-        // Speed comes from endValue alone and acceleration shortens the run: 0 to 1000 with time 2
-        // gives 500/s and 250/s², reaching 1000 after about 1.46 s.
-        speed = endValue/time;
+        // Speed comes from the distance to count and acceleration shortens the run: 0 to 1000 with
+        // time 2 gives 500/s and 250/s², reaching 1000 after about 1.46 s.
+        speed = Mathf.Abs(endValue - startValue)/time;
         accel = speed/2f;
         PlayAnimation(textToFormat, endValue, startValue, sound, soundInterval, pitchIncrease, callback, bounceOnDone);
     }

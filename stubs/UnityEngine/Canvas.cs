@@ -68,5 +68,11 @@ namespace UnityEngine
             var p = rect.InverseTransformPoint(new Vector3(screenPoint.x, screenPoint.y, rect.position.z));
             return rect.rect.Contains(p);
         }
+
+        // Canvases cover the screen in pixels here, so the camera changes nothing.
+        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
+        {
+            return RectangleContainsScreenPoint(rect, screenPoint);
+        }
     }
 }

@@ -1,6 +1,6 @@
 /*
- * Edits a mesh through child handles: OnEnable places one tagged handle per vertex at its world
- * position, and Update writes handle positions back into the shared mesh every frame.
+ * Edits a mesh through child handles: the first OnEnable places one tagged handle per vertex at
+ * its world position, and Update writes handle positions back into the shared mesh every frame.
  */
 using UnityEngine;
 
@@ -19,20 +19,23 @@ public class Puppet2D_VertHandler : MonoBehaviour
 		mesh = GetComponent<MeshFilter>().sharedMesh;
 		
 		verts = mesh.vertices;
+		// Handles made by an earlier OnEnable are kept and used again.
+		if (handles != null) return;
+		handles = new GameObject[verts.Length];
 		
-		foreach (var vert in verts)
-		{	vertPos = transform.TransformPoint(vert);
+		for (int i=0; i<verts.Length; i++)
+		{	vertPos = transform.TransformPoint(verts[i]);
 			var handle = new GameObject("handle");
 			handle.transform.position = vertPos;
 			handle.transform.parent = transform;
 			handle.tag = "handle";
+			handles[i] = handle;
 			print (vertPos);
 		}
 	}
 
 	private void Update()
 	{
-		handles = GameObject.FindGameObjectsWithTag("handle");
 		for (int i=0; i<verts.Length; i++)
 		{
 			// Handles are children of this transform, so their local position is back in mesh
