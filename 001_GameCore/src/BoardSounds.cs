@@ -51,7 +51,6 @@ public static class BoardSounds
 	public static void Play(EventOut ev, IBoardView boardView)
 	{
 		string sound = SoundToPlay(ev);
-		DoPlay(sound);
 		if (PieceHelper.IsBasic((int)ev.prev_tile_type))
 		{
 			DoPlay(sound, boardView.AnimationData.basicSoundPitch);

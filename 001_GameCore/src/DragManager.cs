@@ -79,9 +79,10 @@ public class DragManager
     {
         int index = activeDraggables.Exists(d => d.Draggable == draggable) ? activeDraggables.IndexOf(activeDraggables.First(d => d.Draggable == draggable)) : -1;
 
-        if(index != -1)
+        while(index != -1)
         {
             activeDraggables.RemoveAt(index);
+            index = activeDraggables.FindIndex(d => d.Draggable == draggable);
         }
     }
 

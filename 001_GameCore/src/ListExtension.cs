@@ -2,8 +2,8 @@
  * IList helpers: they build strings or string lists through a conversion delegate, search by
  * predicate and copy lists. They also shuffle in place, pick or remove a random item, find the
  * nearest value above a target and destroy the game objects of a component list. Random picks use
- * UnityEngine.Random, while Shuffle makes its own System.Random. Only DestroyGameObjectsAndClear
- * checks its list for null.
+ * UnityEngine.Random, while Shuffle keeps one System.Random of its own. Only
+ * DestroyGameObjectsAndClear checks its list for null.
  */
 using System;
 using System.Collections.Generic;
@@ -105,14 +105,14 @@ public static class ListExtension
         return copy;
     }
 
+    private static System.Random rng = new System.Random();
+
     /// <summary>
     /// Fisher-Yates: walks n down from the end and swaps slot n with a random index in 0..n, so
     /// each permutation is equally likely. Lists of zero or one item are left untouched.
     /// </summary>
     public static void Shuffle<T>(this IList<T> list)
     {
-        System.Random rng = new System.Random();
-
         int n = list.Count;
         while (n > 1)
         {

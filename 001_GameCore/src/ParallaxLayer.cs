@@ -100,6 +100,7 @@ public class ParallaxLayer : MonoBehaviour
 				return;
 			}
 		
+			var oldCenter = (Vector2)bounds.center;
 			// Starts from the first renderer and grows the box to every other renderer's min and
 			// max. Unity's Bounds min and max setters keep the opposite corner fixed.
 			bounds = spriteRenderers[0].bounds;
@@ -111,9 +112,8 @@ public class ParallaxLayer : MonoBehaviour
 				if (spriteRenderers[i].bounds.max.y > bounds.max.y) { bounds.max = new Vector2(bounds.max.x, spriteRenderers[i].bounds.max.y); }
 			}
 
-			var oldCenter = (Vector2)bounds.center;
 			// The center becomes an offset from the layer. An axis that is not being changed keeps
-			// the world-space center taken just above.
+			// its previous offset.
 			bounds.center = bounds.center - transform.position;
 			if(!changeHorizontal) bounds.center = new Vector3(oldCenter.x, bounds.center.y, bounds.center.z);
 			if(!changeVertical) bounds.center = new Vector3(bounds.center.x, oldCenter.y, bounds.center.z);

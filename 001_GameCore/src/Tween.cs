@@ -139,6 +139,7 @@ public static class Tween
         }
 
         transform.localScale = originalScale;
+        currentBounces.Remove(transform);
         callback?.Invoke();
     }
 

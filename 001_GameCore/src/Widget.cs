@@ -236,7 +236,7 @@ public class Widget : MonoBehaviour
             float lastTickPlayed = Time.time;
          
             onCountStarted.Invoke();
-            var t = Time.deltaTime / countTo;
+            var t = Time.deltaTime / countTime;
             while (t < 1)
             {
                 var currentCount = (int)Mathf.Lerp(countFrom, countTo, countCurve.Evaluate(t));

@@ -204,8 +204,8 @@ namespace Midavel.GameTemplate
         private IEnumerator ObjectSpawning(FlyingObjectSpawnerData data)
         {
             float totalLag = 0.0f;
-            float soundIntervalMin = 0.05f;
-            float maxObjectDelay = 0.5f;
+            float soundIntervalMin = data.MinSoundInterval;
+            float maxObjectDelay = data.MaxObjectDelay;
             float pitchIncrease = 0.0f;
             int objCount = data.TotalCount;
             int currentCount = 0;
@@ -234,9 +234,10 @@ namespace Midavel.GameTemplate
             var delayWeightSum = delayWeights.Sum();
             for (int i = 0; i < objCount; i++)
             {
-                // Each weight's share of the sum scales time, and the result is capped at 0.5 s.
-                // Example: time 2 and a flat curve over 10 objects give 0.2 s each. Over 2
-                // objects, each 1 s share is clamped to 0.5, so the run takes only 1 s.
+                // Each weight's share of the sum scales time, and the result is capped at
+                // MaxObjectDelay, 0.5 s by default. Example: time 2 and a flat curve over 10
+                // objects give 0.2 s each. Over 2 objects, each 1 s share is clamped to 0.5, so the
+                // run takes only 1 s.
                 var delayTime = (delayWeights[i] / delayWeightSum) * time;
                 delays[i] = Mathf.Clamp(delayTime, 0.0f, maxObjectDelay);
             }
