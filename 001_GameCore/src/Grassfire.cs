@@ -44,7 +44,7 @@ public static class Grassfire
                 (j == 0 && i != 0 && (idx + i) % width == idx % width))
                 {
                     if (idx + (j + i) < burneds.Length
-                        && idx + (j + i) > 0 
+                        && idx + (j + i) >= 0 
                         && burneds[idx + (j + i)] == 0
                         && pieceList[idx + (j + i)] != null
                         && pieceList[idx].Type == pieceList[idx + (j + i)].Type)

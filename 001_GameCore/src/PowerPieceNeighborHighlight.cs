@@ -82,7 +82,7 @@ public class PowerPieceNeighborHighlight : MonoBehaviour
     foreach (var offset in offsets)
     {
       int neighborIndex = index + offset;
-      if (neighborIndex < pieces.Count && neighborIndex >= 0 && IsPowerPiece((GameCore.Piece)pieces[neighborIndex]))
+      if (neighborIndex < pieces.Count && neighborIndex >= 0 && (offset == VERTICAL_ADJUSTMENT || offset == -VERTICAL_ADJUSTMENT || neighborIndex / VERTICAL_ADJUSTMENT == index / VERTICAL_ADJUSTMENT) && IsPowerPiece((GameCore.Piece)pieces[neighborIndex]))
       {
         return true;
       }

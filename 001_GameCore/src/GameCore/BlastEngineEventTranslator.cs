@@ -56,6 +56,7 @@ namespace GameCore
         {
             var morphsResultList = new List<EventOut>();
 
+            fallStartIndex = 0;
             bool foundEvent = false;
             for (int i = 0; i < eventsToSort.Count; i++)
             {
@@ -149,7 +150,7 @@ namespace GameCore
 
 				if (!found)
 				{
-					morphsResultList.Add(CreateNewCollection((TriggerType)listOfMorphs[i].animation_hint, TranslatedEventType.Destroy, (int)listOfMorphs[i].changed_by_idx));
+					morphsResultList.Add(CreateNewCollection((TriggerType)listOfMorphs[i].animation_hint, IsBoosterTriggered((TriggerType)listOfMorphs[i].animation_hint) ? TranslatedEventType.Booster : TranslatedEventType.Destroy, (int)listOfMorphs[i].changed_by_idx));
 					idxOfCollection = morphsResultList.Count - 1;
 				}
 				morphsResultList[idxOfCollection].eventsOut.Add(listOfMorphs[i]);

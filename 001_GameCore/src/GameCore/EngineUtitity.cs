@@ -229,7 +229,7 @@ namespace GameCore
             {
                 var tilecoords = EngineUtility.Coordinate1DTo2D(level.width, idxOfTileAbove);
 
-                if (level.grid[tilecoords[1]][tilecoords[0]].cell == 2)
+                if (level.grid[tilecoords[1]][tilecoords[0]].cell == 2 && !IsInTop(idxOfTileAbove, level))
                 {
                     idxOfTileAbove -= level.width;
                 }
@@ -255,7 +255,7 @@ namespace GameCore
             {
                 var tilecoords = EngineUtility.Coordinate1DTo2D(level.width, idxOfTileAbove);
 
-                if (level.grid[tilecoords[1]][tilecoords[0]].cell == 2)
+                if (level.grid[tilecoords[1]][tilecoords[0]].cell == 2 && !IsInBottom(idxOfTileAbove, level))
                 {
                     idxOfTileAbove += level.width;
                 }
@@ -368,7 +368,7 @@ namespace GameCore
                     if (i == 0 && j == 0)
                         continue;
 
-                    if ((idx + i) / width != idx / width && (idx + j) % width != idx % width)
+                    if (idx % width + i < 0 || idx % width + i >= width)
                         continue;
 
                     if (idx + (i + j) == idx2)

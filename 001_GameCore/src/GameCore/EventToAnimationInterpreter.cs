@@ -147,7 +147,7 @@ namespace GameCore
                     //makes sure that they are compared against each other only once, that the current compare is on the same row, and that the compared fall does not fall through a destroy
                     if (i != j && EngineUtility.IndexIsInSameYCoordinate(fallInfos[i].startIndex, fallInfos[j].endIndex, boardData.level.width))
                     {
-                        if (!combineIntructions.Exists(x => x[1] == j || x[0] == j))
+                        if (!combineIntructions.Exists(x => x[1] == j || x[0] == j || x[1] == i))
                         {
                             if (!EngineUtility.IsThereUnfallingTileBetweenTheseIndeces(boardData.level, boardData.tiles, destroys, fallInfos[i].startIndex, fallInfos[j].endIndex))
                             {
@@ -667,7 +667,7 @@ namespace GameCore
                             fallInfos[i].spawns.InsertRange(0, fallInfos[j].spawns);
                             fallInfos[j].spawns.Clear();
 
-                            fallInfos[i].tilesThatWillFall.RemoveRange(0, Mathf.Min(fallInfos[i].tilesThatWillFall.Count, fallInfos[i].spawns.Count - amountActuallySpawned)); //presently the max amount you can fall down when an occupied cell is underneath you becomes 4, because the server collapses two spawns into one.
+                            fallInfos[i].tilesThatWillFall.RemoveRange(0, Mathf.Min(fallInfos[i].tilesThatWillFall.Count, Mathf.Max(0, fallInfos[i].spawns.Count - amountActuallySpawned))); //presently the max amount you can fall down when an occupied cell is underneath you becomes 4, because the server collapses two spawns into one.
 
                         }
                     }

@@ -20,6 +20,8 @@ namespace GameCore
                 CollectedTile tileToDestory = boardView.Board.GetCollectedTileAtPosition1D((int)specialSpawns[i].idx);
                 if (tileToDestory != null)
                     tiles.Add(tileToDestory);
+                else
+                    specialSpawns.RemoveAt(i--);
             }
             sounds = BoardSounds.SoundsToPlay(specialSpawns);
             yield return AnimateToChangeType(tiles, boardView);
