@@ -29,7 +29,7 @@ public class BoosterShuriken : Reaction {
             events[i].eventsOut.Shuffle();
         }
 
-        float killTimer = (float)shurikens.Count / 4;
+        float killTimer = (float)positions.Count / 4;
         for (int i = 0; i < positions.Count; i++) {
             GameObject shurikenClone = Instantiate(boardView.AnimationData.boosterShurikenPrefab);
             Vector3 startPos = positions[i].position;

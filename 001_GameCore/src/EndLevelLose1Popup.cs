@@ -52,7 +52,7 @@ public class EndLevelLose1Popup : Popup<EndLevelLose1VO>
   public void RequestContinuePaid()
   {
     SoundManager.Instance.PlaySound("playOn");
-    var cost = base.ViewObject.costValue * 100;
+    var cost = base.ViewObject.costValue > 2 ? 300 : base.ViewObject.costValue * 100;
     
     var player = BackendAdapter.Instance.GetPlayer();
     var inv = player.inventory;

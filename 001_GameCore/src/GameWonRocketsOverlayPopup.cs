@@ -21,7 +21,7 @@ public class GameWonRocketsOverlayPopup : Popup<GameWonRocketsOverlayVO>
   {
     base.Show(viewObject);
     
-    this.availableActions[this.skipButton.uiAction] += _ => { this.SkipRockets(null); this.OnCloseClick(); };
+    this.availableActions[this.skipButton.uiAction] = _ => { this.SkipRockets(null); this.OnCloseClick(); };
     
     Notifications.Instance.Register("Show Rocket", ShowRocketsDone);
   }

@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using GameCore;
 using MidaVel.Plugin.Backend;
+using PVBackendLogic.Events;
 using StandIn;
 using TMPro;
 using UnityEngine;
@@ -130,6 +131,23 @@ namespace Game.Tests
             Assert.True(Tap(4, 5));
             Assert.Equal(1, BackendAdapter.Instance.GetPlayer().inventory["PowerupWreckingBall"]);
             Assert.Equal("1", Text("WreckingBallCount"));
+            Assert.Equal("25", Text("Turns"));
+        }
+
+        [Fact]
+        public void UndoingABoosterMoveGivesBackNoTurn()
+        {
+            // Undo unlocked from level 4, as the wrecking ball is.
+            File.WriteAllText(Path.Combine(Host.PersistentDataPath, "PVPlugin.cache.gameSettings-1"),
+                File.ReadAllText(Path.Combine(Host.DataFolder, "JSON/1/gameSettings.json")).Replace("11, 13]", "11, 3]"));
+            StartLevel(3, "PowerupWreckingBall");
+            var undo = Inventory.GetEmptyInventory();
+            undo.UpdateInventoryItem("PowerupTimeTurner", 1);
+            Notifications.Instance.DispatchGameEvent(new InventoryChangeEvent { inventoryChange = undo });
+            Assert.Null(Host.Press("WreckingBall"));
+            Assert.True(Tap(4, 5));
+            Assert.Null(Host.Press("Undo"));
+            Assert.True(Tap(4, 5));
             Assert.Equal("25", Text("Turns"));
         }
 

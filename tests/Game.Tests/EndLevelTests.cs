@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using GameCore;
 using MidaVel.Plugin.Backend;
+using PVBackendLogic.Events;
 using StandIn;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -36,7 +37,8 @@ namespace Game.Tests
         // Leaves one turn and plays it: the goal (15 of colour 1) is not met, and the first lose popup opens.
         private static void Lose()
         {
-            Object.FindObjectOfType<GameController>().ContinueGame(-19);
+            var game = Object.FindObjectOfType<GameController>();
+            game.ContinueGame(1 - game.objectives.GetTurnsLeft());
             int cell = BoardTests.FindCell(true);
             BoardTests.Tap(cell % 9, cell / 9);
             RunUntil(() => Host.OpenPopups().Contains("EndLevelLose1Popup"));
@@ -69,6 +71,22 @@ namespace Game.Tests
             Assert.Empty(Host.OpenPopups());
             Assert.Contains("Turns: 5", Host.Texts());
             Assert.Equal(400, Player.inventory["coins"]);
+        }
+
+        [Fact]
+        public void AFourthContinueCostsTheThreeHundredShown()
+        {
+            var coins = Inventory.GetEmptyInventory();
+            coins.UpdateInventoryItem("coins", 400);
+            Notifications.Instance.DispatchGameEvent(new InventoryChangeEvent { inventoryChange = coins });
+            for (int i = 0; i < 4; i++)
+            {
+                Lose();
+                Assert.Null(Host.Press("tryAgainButton"));
+                Host.Frame();
+            }
+            Assert.Empty(Host.OpenPopups());
+            Assert.Equal(0, Player.inventory["coins"]);
         }
 
         [Fact]

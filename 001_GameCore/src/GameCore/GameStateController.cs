@@ -269,6 +269,8 @@ namespace GameCore
             Notifications.Instance.Dispatch("Set input state", true);
 
             meta.requestedContinue = false;
+            gameOver = false;
+            lastAnimationsFinished = false;
             game.objectives.gameOver = false;
             game.ContinueGame(meta.requestedTurns);
         }

@@ -86,6 +86,7 @@ namespace GameCore
             {
                 if(tile.tile == null)
                 {
+                    coroutinesRunning--;
                     yield break;
                 }
                 tile.Position = Vector3.Lerp(fall.startPos, fall.endPos, boardView.AnimationData.Fall.Evaluate(t));

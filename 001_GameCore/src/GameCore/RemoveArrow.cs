@@ -99,9 +99,9 @@ namespace GameCore
 
         private IEnumerator WaitToDestroyParticles(GameObject p1, GameObject p2)
         {
+            yield return new WaitForSeconds(2f);
             Destroy(p1);
             Destroy(p2);
-            yield return new WaitForSeconds(2f);
         }
 
         IEnumerator MoveArrowHalf(Transform arrowHalf, IBoardView boardView)

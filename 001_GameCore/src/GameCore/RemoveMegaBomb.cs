@@ -53,12 +53,16 @@ namespace GameCore
             }
 
             BoardSounds.PlaySeveral(destroyedEvents, boardView);
+            for (int i = 0; i < otherMorphs.Count; i++)
+            {
+                CoroutineRunner.Run(otherMorphs[i].DoExecute(boardView));
+            }
             
             var t = 1f;
             while (t > 0)
             {
                 
-                for(int i = 1; i < tilesToRemove.Count; i++)
+                for(int i = 0; i < tilesToRemove.Count; i++)
                 {
                     tilesToRemove[i].tile.transform.localScale = Vector3.one * boardView.AnimationData.Smooth.Evaluate(t);
                     tilesToRemove[i].tileCover.transform.localScale = Vector3.one * boardView.AnimationData.Smooth.Evaluate(t);
@@ -76,6 +80,7 @@ namespace GameCore
             {
                 boardView.Board.RemoveTileFromBoard(tilesToRemove[i]);
             }
+            boardView.Board.RemoveTileFromBoard(centerTile);
             yield return null;
         }
 

@@ -42,7 +42,7 @@ namespace GameCore
                 t += Time.deltaTime;
                 yield return null;
             }
-            if (tileToMove.tile.current != null)
+            if (tileToMove.tile != null && tileToMove.tile.current != null)
                 tileToMove.tile.current.transform.localPosition = Vector3.zero;
         }
     }

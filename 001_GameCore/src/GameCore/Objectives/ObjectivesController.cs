@@ -10,6 +10,7 @@ namespace GameCore.Objectives
     {
         protected Stack<Objective[]> savedObjectives = new Stack<Objective[]>();
         protected Stack<int> savedScores = new Stack<int>();
+        protected Stack<int> savedTurnsUsed = new Stack<int>();
 
         protected ScoreCounter scoring;
         protected TurnCounter turns;
@@ -53,6 +54,7 @@ namespace GameCore.Objectives
             savedObjectives.Push(saveCopy);
 
             savedScores.Push(scoring.GetPoints());
+            savedTurnsUsed.Push(turns.turnsUsed);
 
             int score = 0;
             for (int i = 0; i < objectives.Length; i++)
@@ -183,7 +185,7 @@ namespace GameCore.Objectives
             Notifications.Instance.Dispatch("Objective Updated", objectives);
             Notifications.Instance.Dispatch("score updated with new value", scoring.GetPoints());
 
-            turns.turnsUsed--;
+            turns.turnsUsed = savedTurnsUsed.Pop();
             Notifications.Instance.Dispatch("turns updated", turns.totalTurns - turns.turnsUsed);
         }
     }

@@ -400,18 +400,18 @@ namespace GameCore.Views
         #region Fly Animations
         IEnumerator StartFlyAnimation()
         {
-            for (int i = 0; i < tilesAnimation.Count; i++)
+            var flying = tilesAnimation;
+            tilesAnimation = new List<TilesAnimation>();
+            for (int i = 0; i < flying.Count; i++)
             {
-                tilesAnimation[i].tileGameObject.SetActive(true);
-                var tmp = tilesAnimation[i].tileGameObject.GetComponent<MovingAnimation>();
+                flying[i].tileGameObject.SetActive(true);
+                var tmp = flying[i].tileGameObject.GetComponent<MovingAnimation>();
                 StartCoroutine(tmp.StartAnimation());
 
-                StartCoroutine(ScaleObjectiveBuble(tmp.duration + tmp.startAnimationDelay, tilesAnimation[i].objectiveNumber));
+                StartCoroutine(ScaleObjectiveBuble(tmp.duration + tmp.startAnimationDelay, flying[i].objectiveNumber));
 
                 yield return new WaitForSeconds(flyDealyPerTile);
             }
-
-            tilesAnimation = new List<TilesAnimation>();
         }
 
         IEnumerator ScaleObjectiveBuble(float waitTime,  int objectiveNum)
