@@ -81,6 +81,7 @@ public class FlowTutorialElement : FlowTutorialElementBase
             yield break;
         }
 
+        progress = false;
         FadeIn();
         SetupRequirements();
 
@@ -140,7 +141,7 @@ public class FlowTutorialElement : FlowTutorialElementBase
 
         if (hasDynamicHighlight)
         {
-            dynamicHighlightFadeFader.FadeIn();
+            dynamicHighlightFadeFader.FadeOut(highlightFadeOutTime, () => dynamicHighlightFadeFader.gameObject.SetActive(false));
         }
         
         interactionBlocker.gameObject.SetActive(false);

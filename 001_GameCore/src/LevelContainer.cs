@@ -36,6 +36,10 @@ public class LevelContainer : MonoBehaviour
         {
             tutorials = chapter.indexedTutorials.ToList();
         }
+        else
+        {
+            tutorials = new List<TutorialIndexHelper>();
+        }
     }
 
     public Level GetLevel(int index)

@@ -153,9 +153,9 @@ public class LoadManager : MonoBehaviour
         
         loadInProgress = false;
 
+        Notifications.Instance.Dispatch("SceneLoadedAndReady", sceneName);
         if (OnSceneLoadedAndReady != null)
         {
-            Notifications.Instance.Dispatch("SceneLoadedAndReady", sceneName);
             yield return new WaitForEndOfFrame();
             OnSceneLoadedAndReady.Invoke();
         }

@@ -11,9 +11,13 @@ public class LoadingAnimationController : MonoBehaviour
     [SerializeField] protected Animator anim;
     public string loadingTrigger = "loading";
 
-    private void Start()
+    private void OnEnable()
     {
         Notifications.Instance.Register("LoadingIsDone", isLoadingDone);
+    }
+
+    private void Start()
+    {
         anim.SetTrigger(loadingTrigger);
     }
     

@@ -63,6 +63,7 @@ public class MainApplication : MonoBehaviour
         if (loaded)
         {
             action();
+            return;
         }
 
         listeners.Add(action);

@@ -77,9 +77,9 @@ public class PopupFlow
     public void Begin()
     {
         currentIdx = 0;
+        Notifications.Instance.Register("ClosedPopup", OnPopupClosed);
         // The first node is opened directly, so its PreOpenCondition is not consulted.
         ShowPopup(0);
-        Notifications.Instance.Register("ClosedPopup", OnPopupClosed);
     }
 
     void EndFlow()
@@ -190,12 +190,12 @@ public class PopupFlow
         {
             int beforeIdx = hasBefore ? flowNodes.IndexOf(flowNodes.First(n => n.PopupName == before)) : -1;
             int afterIdx = hasAfter ? flowNodes.IndexOf(flowNodes.First(n => n.PopupName == after)) + 1 : -1;
-            // With only before set, the result is the found index: for [A,B,C] and before "B",
-            // beforeIdx is 1 and Clamp(2, 0, 1) gives 1, so the list becomes [A,X,B,C].
+            // The result is the found index: for [A,B,C], before "B" gives 1 and the list becomes
+            // [A,X,B,C]; after "B" gives 2 and it becomes [A,B,X,C]; after "C" gives 3, which appends.
             int desiredIdx = Mathf.Clamp(
-                flowNodes.Count - 1,
-                hasAfter ? Mathf.Clamp(afterIdx, 0, hasBefore ? beforeIdx : flowNodes.Count - 1) : 0,
-                hasBefore ? Mathf.Clamp(beforeIdx, hasAfter ? afterIdx : 0, flowNodes.Count - 1) : flowNodes.Count - 1
+                hasAfter ? afterIdx : beforeIdx,
+                hasAfter ? Mathf.Clamp(afterIdx, 0, hasBefore ? beforeIdx : flowNodes.Count) : 0,
+                hasBefore ? Mathf.Clamp(beforeIdx, hasAfter ? afterIdx : 0, flowNodes.Count - 1) : flowNodes.Count
                 );
 
             if (hasAfter && desiredIdx > flowNodes.Count - 1)

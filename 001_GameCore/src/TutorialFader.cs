@@ -22,7 +22,7 @@ public class TutorialFader : MonoBehaviour
     public void PlaceAroundPosition(Vector3 pos, float distance, float rotation)
     {
         tutorialFadeElement.transform.position = pos;
-        tutorialFadeElement.transform.Rotate(0f, 0f, rotation);
+        tutorialFadeElement.transform.localRotation = Quaternion.Euler(0f, 0f, rotation);
         tutorialFadeElement.transform.position += -tutorialFadeElement.transform.right * distance;
     }
     public void PlaceAtScreenPosition(Vector2 pos)

@@ -24,7 +24,7 @@ public class TutorialFaderCircle : TutorialFader
             origSizeDelta ??= tutorialFadeElement.sizeDelta;
             origBGAlpha ??= BG?.color.a;
             fromBGAlpha = 0;
-            targetBGAlpha = origBGAlpha.Value;
+            targetBGAlpha = origBGAlpha ?? 0.5f;
             fadeIn = Fade(origSizeDelta.Value * fadeInStartSizeMultiplier, origSizeDelta.Value, t, delay, callbackOnStart);
         }
         else
@@ -68,7 +68,7 @@ public class TutorialFaderCircle : TutorialFader
             isDelaying = false;
         }
 
-        if (to == IN)
+        if (to == (dontUseMagicNumbers ? origSizeDelta : IN))
             lastFadeWasFadeIn = true;
         else
             lastFadeWasFadeIn = false;
@@ -89,7 +89,7 @@ public class TutorialFaderCircle : TutorialFader
         }
         tutorialFadeElement.sizeDelta = end;
 
-        if (to == IN)
+        if (to == (dontUseMagicNumbers ? origSizeDelta : IN))
             fadingIn = false;
         else
             fadingOut = false;

@@ -2,8 +2,9 @@
  * Drives a VideoPlayer with play, pause, close and slider seeking, and keeps the time labels and
  * slider in step with the decoded frames. The controls sit under a background object and a
  * CanvasGroup. They fade out a few seconds after play and fade back in when the background is
- * clicked, and the background's active state serves as the visible flag. Only one fade coroutine
- * runs at a time, through StartFadeRoutine. Enabling the component starts playback at once.
+ * clicked, and the background's active state (without a background, the CanvasGroup's alpha) serves
+ * as the visible flag. Only one fade coroutine runs at a time, through StartFadeRoutine. Enabling the
+ * component starts playback at once.
  */
 using System.Collections;
 using MidaVel;
@@ -92,7 +93,7 @@ namespace GameTemplate.VideoPlayer
 
 		public void OnBackgroundClicked()
 		{
-			if (background.gameObject.activeSelf)
+			if (background != null ? background.gameObject.activeSelf : canvasGroup != null && canvasGroup.alpha > 0)
 			{
 				StartFadeRoutine(FadeOut());
 			}
@@ -211,7 +212,11 @@ namespace GameTemplate.VideoPlayer
 
 		private IEnumerator FadeIn()
 		{
-			background.gameObject.SetActive(true);
+			if (background != null)
+			{
+				background.gameObject.SetActive(true);
+			}
+
 			if (canvasGroup == null)
 			{
 				yield break;
@@ -241,7 +246,11 @@ namespace GameTemplate.VideoPlayer
 		{
 			if (canvasGroup == null)
 			{
-				background.gameObject.SetActive(false);
+				if (background != null)
+				{
+					background.gameObject.SetActive(false);
+				}
+
 				yield break;
 			}
 
@@ -256,7 +265,10 @@ namespace GameTemplate.VideoPlayer
 			canvasGroup.alpha = 0;
 			// The background is deactivated only after the fade completes, and OnBackgroundClicked
 			// reads that as hidden.
-			background.gameObject.SetActive(false);
+			if (background != null)
+			{
+				background.gameObject.SetActive(false);
+			}
 		}
 	}
 }
