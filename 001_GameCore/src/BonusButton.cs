@@ -67,7 +67,7 @@ public class BonusButton : MonoBehaviour
             elapsedTime += Time.deltaTime;
             if (elapsedTime >= 1)
             {
-                elapsedTime = 0f;
+                elapsedTime -= 1f;
                 remainingTimeSpan = remainingTimeSpan.Subtract(TimeSpan.FromSeconds(1));
 
                 if (timerText == null)

@@ -34,6 +34,7 @@ public class BoosterButtonController : MonoBehaviour
 
     public void Init()
     {
+        Reset();
         boosterToggles = new bool[3];
         boosterCount = new int[boosterToggles.Length];
         boosterTypes = new string[boosterToggles.Length];
@@ -131,8 +132,6 @@ public class BoosterButtonController : MonoBehaviour
     {
         if (payload is ClosePopupParameters)
         {
-            Reset();
-
             var popupName = ((ClosePopupParameters)payload).PopupName;
 
             if (popupName == "BuyBoosterPopup")

@@ -68,9 +68,9 @@ public class DailySpinController : MonoBehaviour
     private void ActivateReward(float degrees)
     {
         degrees -= rewardsOffset;
-        // The C# remainder keeps the sign, so an angle smaller than rewardsOffset stays negative
-        // and falls in the first reward.
-        degrees %= 360;
+        // The C# remainder keeps the sign, so the angle is brought back into 0..360: one smaller
+        // than rewardsOffset falls in the last segments, where it lies on the wheel.
+        degrees = (degrees % 360 + 360) % 360;
         float arcLength = 0f;
         // Segments are cumulative: with eight 45° rewards, offset 10 and a stop at 100°, the angle
         // is 90 and reward 1 wins because 90 <= 90. If the arcs total less than the angle, nothing
@@ -82,7 +82,7 @@ public class DailySpinController : MonoBehaviour
             {
                 // The settle target uses equal slices of 360 / Count, whatever each reward's own
                 // degrees are.
-                var rotationTargetValue = (360f/rewards.Count)*i;
+                var rotationTargetValue = (360f/rewards.Count)*i + rewardsOffset;
                 if (useRotationFix)
                 {
                     StartCoroutine(FixFinalRotation(rotationTargetValue));

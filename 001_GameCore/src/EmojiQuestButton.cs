@@ -45,6 +45,8 @@ public class EmojiQuestButton : MonoBehaviour
     private void OnEnable()
     {
         Notifications.Instance.Register("PlayerDataUpdated", UpdateButton);
+        imageButton.onClick.RemoveListener(ButtonClicked);
+        imageButton.onClick.AddListener(ButtonClicked);
     }
 
 
@@ -59,8 +61,6 @@ public class EmojiQuestButton : MonoBehaviour
         MainApplication.OnApplicationLoaded(GetUpdatedBackendData);
 
         localizeText = levelText.GetComponent<Localize>();
-        imageButton.onClick.RemoveListener(ButtonClicked);
-        imageButton.onClick.AddListener(ButtonClicked);
     }
 
     private void GetUpdatedBackendData()

@@ -57,7 +57,7 @@ public class LivesShopPopup : Popup {
 		base.Show (viewObject);
 		this.canvas = GetComponent<UnityEngine.Canvas>();
 		this.player = BackendAdapter.Instance != null ? BackendAdapter.Instance.GetPlayer() : new Player();
-		this.gameSettings = BackendAdapter.Instance.GetGameSettings();
+		this.gameSettings = BackendAdapter.Instance != null ? BackendAdapter.Instance.GetGameSettings() : new GameSettings();
 		this.costText.text = this.gameSettings.refillLivesCost.ToString();
 		this.totalLivesText.text = this.player.life.ToString();
 		this.availableActions[this.closeButton.uiAction] = o => this.OnCloseClick();

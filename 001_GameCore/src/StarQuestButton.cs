@@ -73,7 +73,7 @@ public class StarQuestButton : MonoBehaviour
     /// </summary>
     void UpdateUI(object payload)
     {
-        CheckButtonsState(player.starQuestChestUnlocked);
+        CheckButtonsState(player != null && player.starQuestChestUnlocked);
     }
 
     /// <summary>
@@ -89,9 +89,9 @@ public class StarQuestButton : MonoBehaviour
 
 
 
-        // Handlers can fire before GetUpdatedBackendData assigns the player; nothing is drawn
-        // until then.
-        if (player == null)
+        // Handlers can fire before GetUpdatedBackendData assigns the player and game settings;
+        // nothing is drawn until then.
+        if (player == null || gameSettings == null)
             return;
 
         if (player.newStars == 0 || player.starsCollected - player.newStars >= gameSettings.chestUnlockAt)
@@ -218,6 +218,8 @@ public class StarQuestButton : MonoBehaviour
     /// </summary>
     void ButtonClicked()
     {
+        if (player == null)
+            return;
         CheckButtonsState(player.starQuestChestUnlocked);
 
 

@@ -118,6 +118,44 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheWheelGivesTheSliceItStopsOverWhenTurnedByAnOffset()
+        {
+            Menu(("progress", 4));
+            Press("Bonus");
+            var wheel = UnityEngine.Object.FindObjectOfType<DailySpinController>();
+            wheel.rewardsOffset = 180f;
+            float angle = -1f;
+            GameCore.SpinTheWheel.SpinReward won = null;
+            Notifications.Instance.Register("Daily Spin Reward", p => { won = (GameCore.SpinTheWheel.SpinReward)p; angle = wheel.transform.GetChild(0).eulerAngles.z; });
+            Press("spinButton", 10f);
+            Assert.InRange(angle, 0f, 179f);
+            Assert.Same(wheel.rewards[(int)((angle + 180f) / 45f)].reward, won);
+        }
+
+        [Fact]
+        public void TheStarChestGivesTwoDifferentRewardsWhenBothRollsAreLives()
+        {
+            var player = Menu(("progress", 4), ("starsCollected", 21), ("BoosterBomb", 0), ("BoosterArrow", 0), ("BoosterAcorn", 0));
+            UnityEngine.Random.InitState(4);
+            Press("StarQuestButton");
+            Assert.Equal(2, player.inventory["BoosterBomb"] + player.inventory["BoosterArrow"] + player.inventory["BoosterAcorn"]);
+            Assert.Equal("x2", Text("Gift0Count"));
+        }
+
+        [Fact]
+        public void TheStarQuestPopupClosesAgainAfterTheChestWasClaimed()
+        {
+            Menu(("progress", 4), ("starsCollected", 21));
+            Press("StarQuestButton");
+            Press("openChestButton", 4f);
+            Press("claimChestButton");
+            Press("StarQuestButton");
+            Assert.Equal(new[] { "StarQuestPopup" }, Host.OpenPopups());
+            Press("closeAllButton");
+            Assert.Empty(Host.OpenPopups());
+        }
+
+        [Fact]
         public void TheStarChestOpensOnceEnoughStarsAreCollected()
         {
             var player = Menu(("progress", 4), ("starsCollected", 21));
@@ -160,6 +198,20 @@ namespace Game.Tests
             Press("musicButton");
             Assert.True(player.music);
             Assert.Equal("MenuMusic", SoundManager.Instance.Music);
+        }
+
+        [Fact]
+        public void SettingsShownAgainToggleTheMusicOncePerTap()
+        {
+            var player = Menu(("progress", 2));
+            Press("Settings");
+            Press("closeButton");
+            Press("Settings");
+            int toggles = 0;
+            Notifications.Instance.Register("ToggleMusic", p => toggles++);
+            Press("musicButton");
+            Assert.Equal(1, toggles);
+            Assert.False(player.music);
         }
 
         [Fact]

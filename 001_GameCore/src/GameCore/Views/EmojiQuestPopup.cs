@@ -97,7 +97,7 @@ public class EmojiQuestPopup : Popup<EmojiQuestVO>
 
 			if (rewardRandom[0] == rewardRandom[1])
 			{
-				rewardRandom[1] = UnityEngine.Random.Range(emojiQuestRewards.Count, rewardRandom[0]);
+				rewardRandom[1] = UnityEngine.Random.Range(rewardRandom[0] < emojiQuestRewards.Count ? emojiQuestRewards.Count : 0, rewardRandom[0]);
 			}
 
 			finalRewards = new List<EmojiQuestReward>();

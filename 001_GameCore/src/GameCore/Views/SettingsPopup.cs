@@ -45,7 +45,7 @@ namespace GameCore.Views
             base.Show(viewObject);
 
             player = BackendAdapter.Instance != null ? BackendAdapter.Instance.GetPlayer() : new Player();
-            gameSettings = BackendAdapter.Instance.GetGameSettings();
+            gameSettings = BackendAdapter.Instance != null ? BackendAdapter.Instance.GetGameSettings() : new GameSettings();
 
             FirstMusicButtonUpdate(player.music);
             FirstSoundButtonUpdate(player.sound);
@@ -56,12 +56,12 @@ namespace GameCore.Views
                 OnCloseClick();
             };
 
-            availableActions[musicButton.uiAction] += o =>
+            availableActions[musicButton.uiAction] = o =>
             {
                 MusicButtonClick(player.music);
             };
 
-            availableActions[soundButton.uiAction] += o =>
+            availableActions[soundButton.uiAction] = o =>
             {
                 SoundButtonClick(player.sound);
             };

@@ -110,14 +110,14 @@ namespace GameCore.Views
 
 				if (_index[0] == _index[1])
 				{
-					_index[1] = UnityEngine.Random.Range(starQuestRewards.Count, _index[0]);
+					_index[1] = UnityEngine.Random.Range(_index[0] < starQuestRewards.Count ? starQuestRewards.Count : 0, _index[0]);
 				}
 
 				finalRewards = new List<StarQuestReward>();
 				for (int i = 0; i < _index.Count; i++)
 				{
 					// An index equal to Count grants lives at once and adds nothing to
-					// finalRewards, so the list can hold zero, one or two entries here.
+					// finalRewards, so the list can hold one or two entries here.
 					if (_index[i] < starQuestRewards.Count)
 					{
 						finalRewards.Add(starQuestRewards[_index[i]]);
@@ -147,6 +147,7 @@ namespace GameCore.Views
 			}
 			else
 			{
+				canClose = true;
 				animatedStarPanel.SetActive(false);
 				starQuestPanel.SetActive(true);
 
