@@ -245,7 +245,7 @@ namespace MidaVel.PopupMediator
             if (activePopups.Count > 0)
             {
                 popup.SortingLayer.Set(popup.gameObject);
-                UISortingLayer layer = activePopups.Any(p => p != popup && p.SortingLayer == popup.SortingLayer) ? (UISortingLayer)(activePopups.Where(p => p != popup && p.SortingLayer == popup.SortingLayer).Max(p => p.SortingOrder) + 1) : (UISortingLayer)popup.SortingLayer;
+                UISortingLayer layer = activePopups.Any(p => p != popup && p.SortingLayer == popup.SortingLayer) ? (UISortingLayer)(activePopups.Where(p => p != popup && p.SortingLayer == popup.SortingLayer).Max(p => p.SortingOrder) + 1) : popup.SortingLayer;
                 c.sortingOrder = (int)layer;
             }
             
