@@ -179,7 +179,7 @@ namespace MidaVel.PopupMediator
             return group;
         }
 
-        void SceneManager_activeSceneChanged(Scene arg0, Scene arg1)
+        void SceneManager_activeSceneChanged(Scene previous, Scene next)
         {
             foreach (string key in popupCache.Keys.ToArray())
             {

@@ -40,7 +40,7 @@ namespace MidaVel.UIActions
 			}
 		}
 
-		void SceneManager_activeSceneChanged(UnityEngine.SceneManagement.Scene arg0, UnityEngine.SceneManagement.Scene arg1)
+		void SceneManager_activeSceneChanged(UnityEngine.SceneManagement.Scene previous, UnityEngine.SceneManagement.Scene next)
 		{
 			activeActions.Clear();
 		}
