@@ -191,9 +191,9 @@ namespace MidaVel.PopupMediator
             activePopups.Clear();
         }
 
-        void OnOpenPopup(object viewObject)
+        void OnOpenPopup(object payload)
         {
-            OpenPopupParameters parameters = (OpenPopupParameters) viewObject;
+            OpenPopupParameters parameters = (OpenPopupParameters) payload;
             if (!popupCache.ContainsKey(parameters.PopupName))
             {
                 LoadPopup(parameters.PopupName);
@@ -309,18 +309,18 @@ namespace MidaVel.PopupMediator
             }
         }
 
-        public static void QueuePopup(object viewObject)
+        public static void QueuePopup(object payload)
         {
             if(instance.activePopups.Count > 0)
             {
-                if(!instance.queuedPopups.Contains(viewObject))
+                if(!instance.queuedPopups.Contains(payload))
                 {
-                    instance.queuedPopups.Add(viewObject);
+                    instance.queuedPopups.Add(payload);
                 }
             }
             else
             {
-                Instance.OnOpenPopup(viewObject);
+                Instance.OnOpenPopup(payload);
             }
         }
     }
