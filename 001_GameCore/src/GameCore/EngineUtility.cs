@@ -14,10 +14,10 @@ namespace GameCore
             {
                 for (int x = 0; x < level.width; x++)
                 {
-                    var dataurray = PieceDataToUintArray(level.grid[y][x]);
+                    var pieceValues = PieceDataToUintArray(level.grid[y][x]);
                     for (int i = 0; i < BackendAdapter.Instance.GetGameSettings().amountOfPieceTypes; i++)
                     {
-                        data[level.width * y + x, i] = dataurray[i];
+                        data[level.width * y + x, i] = pieceValues[i];
                     }
                 }
             }
@@ -162,29 +162,29 @@ namespace GameCore
 
         public static uint[] PieceDataToUintArray(PieceData data)
         {
-            var asd = new uint[BackendAdapter.Instance.GetGameSettings().amountOfPieceTypes];
-            asd[0] = (uint)data.cell;
-            asd[1] = (uint)data.cellOverlay;
-            asd[2] = (uint)data.tileCover;
-            asd[3] = (uint)data.tile;
-            return asd;
+            var values = new uint[BackendAdapter.Instance.GetGameSettings().amountOfPieceTypes];
+            values[0] = (uint)data.cell;
+            values[1] = (uint)data.cellOverlay;
+            values[2] = (uint)data.tileCover;
+            values[3] = (uint)data.tile;
+            return values;
         }
 
         public static uint[,] ListsToUintArray(List<IPiece> cells, List<IPiece> tiles, List<IPiece> tilecovers, List<IPiece> celloverlays)
         {
-            var asd = new uint[cells.Count, 4];
+            var values = new uint[cells.Count, 4];
 
             for (int i = 0; i < cells.Count; i++)
             {
-                asd[i, 0] = (uint)cells[i].Type;
-                asd[i, 1] = (uint)celloverlays[i].Type;
+                values[i, 0] = (uint)cells[i].Type;
+                values[i, 1] = (uint)celloverlays[i].Type;
                 if (tilecovers[i] != null)
-                    asd[i, 2] = (uint)tilecovers[i].Type;
+                    values[i, 2] = (uint)tilecovers[i].Type;
                 if (tiles[i] != null)
-                    asd[i, 3] = (uint)tiles[i].Type;
+                    values[i, 3] = (uint)tiles[i].Type;
             }
 
-            return asd;
+            return values;
         }
 
 
@@ -223,9 +223,9 @@ namespace GameCore
             var idxOfTileAbove = idx - level.width;
 
 
-            var test = false;
+            var found = false;
 
-            while (!test)
+            while (!found)
             {
                 var tilecoords = EngineUtility.Coordinate1DTo2D(level.width, idxOfTileAbove);
 
@@ -235,7 +235,7 @@ namespace GameCore
                 }
                 else
                 {
-                    test = true;
+                    found = true;
                 }
             }
 
@@ -249,9 +249,9 @@ namespace GameCore
             var idxOfTileAbove = idx + level.width;
 
 
-            var test = false;
+            var found = false;
 
-            while (!test)
+            while (!found)
             {
                 var tilecoords = EngineUtility.Coordinate1DTo2D(level.width, idxOfTileAbove);
 
@@ -261,7 +261,7 @@ namespace GameCore
                 }
                 else
                 {
-                    test = true;
+                    found = true;
                 }
             }
 
