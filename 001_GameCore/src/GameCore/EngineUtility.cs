@@ -246,18 +246,18 @@ namespace GameCore
         {
             if (IsInBottom(idx, level))
                 return idx;
-            var idxOfTileAbove = idx + level.width;
+            var idxOfTileBelow = idx + level.width;
 
 
             var found = false;
 
             while (!found)
             {
-                var tilecoords = EngineUtility.Coordinate1DTo2D(level.width, idxOfTileAbove);
+                var tilecoords = EngineUtility.Coordinate1DTo2D(level.width, idxOfTileBelow);
 
-                if (level.grid[tilecoords[1]][tilecoords[0]].cell == 2 && !IsInBottom(idxOfTileAbove, level))
+                if (level.grid[tilecoords[1]][tilecoords[0]].cell == 2 && !IsInBottom(idxOfTileBelow, level))
                 {
-                    idxOfTileAbove += level.width;
+                    idxOfTileBelow += level.width;
                 }
                 else
                 {
@@ -265,7 +265,7 @@ namespace GameCore
                 }
             }
 
-            return idxOfTileAbove;
+            return idxOfTileBelow;
         }
 
 
