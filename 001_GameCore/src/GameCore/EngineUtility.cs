@@ -229,7 +229,7 @@ namespace GameCore
             {
                 var tilecoords = EngineUtility.Coordinate1DTo2D(level.width, idxOfTileAbove);
 
-                if (level.grid[tilecoords[1]][tilecoords[0]].cell == 2 && !IsInTop(idxOfTileAbove, level))
+                if (level.grid[tilecoords[1]][tilecoords[0]].cell == CellType.Empty && !IsInTop(idxOfTileAbove, level))
                 {
                     idxOfTileAbove -= level.width;
                 }
@@ -255,7 +255,7 @@ namespace GameCore
             {
                 var tilecoords = EngineUtility.Coordinate1DTo2D(level.width, idxOfTileBelow);
 
-                if (level.grid[tilecoords[1]][tilecoords[0]].cell == 2 && !IsInBottom(idxOfTileBelow, level))
+                if (level.grid[tilecoords[1]][tilecoords[0]].cell == CellType.Empty && !IsInBottom(idxOfTileBelow, level))
                 {
                     idxOfTileBelow += level.width;
                 }

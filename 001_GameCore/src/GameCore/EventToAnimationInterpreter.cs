@@ -396,7 +396,7 @@ namespace GameCore
                 //this a while loop in case there are multiple slots with no tiles due to a multi-type destruction
                 try
                 {
-                    bool checkNextTileTransparency = (boardData.cells[upIndex].Type == 2 || boardData.cells[upIndex].Type == 1);
+                    bool checkNextTileTransparency = (boardData.cells[upIndex].Type == CellType.Empty || boardData.cells[upIndex].Type == CellType.None);
 
                     bool checkNextTileDestruction = (EngineUtility.DestroyActuallyIsDestroyed(destroys, upIndex));
 
@@ -405,7 +405,7 @@ namespace GameCore
                         upIndex -= boardData.level.width;
                         if (upIndex < 0) break;  //emergency break for falling past the first index.
 
-                        checkNextTileTransparency = (boardData.cells[upIndex].Type == 2 || boardData.cells[upIndex].Type == 1);
+                        checkNextTileTransparency = (boardData.cells[upIndex].Type == CellType.Empty || boardData.cells[upIndex].Type == CellType.None);
                         checkNextTileDestruction = (EngineUtility.DestroyActuallyIsDestroyed(destroys, upIndex));
                     }
                 }

@@ -347,7 +347,7 @@ namespace GameCore
 
                     if (level.grid[position[0]][position[1]].cell == 666)
                     {
-                        level.grid[position[0]][position[1]].cell = 0;
+                        level.grid[position[0]][position[1]].cell = CellType.Tile;
                     }
 
                     possiblePositions.RemoveAt(idx);
