@@ -155,7 +155,7 @@ namespace GameCore
                             if (TileDown(i + (k - 1), cells, level) == 1) sprites.Add(new SpriteInfo(BackgroundType.Corner_short, 0, 1));
                         }
                     }
-                    float d = (float)k;
+                    float d = k;
                     if (k == 0) d -= 1;
                     Vector3 posVector = new Vector3(d, -(i / level.width), 0);
                     for (int j = 0; j < sprites.Count; j++)
