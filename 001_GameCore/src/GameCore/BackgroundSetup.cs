@@ -167,23 +167,19 @@ namespace GameCore
             //Corners
             if (cells[9].Type == CellType.Tile)
             {
-                SpriteInfo temp = new SpriteInfo(BackgroundType.Corner_short, 0, -1);
-                CreateSpriteOnPosition(temp, new Vector3(-1, 0, 0), 0, (cells[0] as Piece).transform);
+                CreateSpriteOnPosition(new SpriteInfo(BackgroundType.Corner_short, 0, -1), new Vector3(-1, 0, 0), 0, (cells[0] as Piece).transform);
             }
             if (cells[17].Type == CellType.Tile)
             {
-                SpriteInfo temp = new SpriteInfo(BackgroundType.Corner_short, 0, 1);
-                CreateSpriteOnPosition(temp, new Vector3(9, 0, 0), 0, (cells[0] as Piece).transform);
+                CreateSpriteOnPosition(new SpriteInfo(BackgroundType.Corner_short, 0, 1), new Vector3(9, 0, 0), 0, (cells[0] as Piece).transform);
             }
             if (cells[81].Type == CellType.Tile)
             {
-                SpriteInfo temp = new SpriteInfo(BackgroundType.Corner_short, 180, 1);
-                CreateSpriteOnPosition(temp, new Vector3(-1, -10, 0), 0, (cells[0] as Piece).transform);
+                CreateSpriteOnPosition(new SpriteInfo(BackgroundType.Corner_short, 180, 1), new Vector3(-1, -10, 0), 0, (cells[0] as Piece).transform);
             }
             if (cells[89].Type == CellType.Tile)
             {
-                SpriteInfo temp = new SpriteInfo(BackgroundType.Corner_short, 180, -1);
-                CreateSpriteOnPosition(temp, new Vector3(9, -10, 0), 0, (cells[0] as Piece).transform);
+                CreateSpriteOnPosition(new SpriteInfo(BackgroundType.Corner_short, 180, -1), new Vector3(9, -10, 0), 0, (cells[0] as Piece).transform);
             }
         }
 
