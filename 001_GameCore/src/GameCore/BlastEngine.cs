@@ -206,7 +206,7 @@ namespace GameCore
                     events.Add(eo);
                     singleEventList.Add(eo);
                 }
-                if (DebugPrintEventOut(i)) break;
+                if (IsEventOutNone(i)) break;
             }
             nested_eventlists.Add(events);
             events = new List<EventOut>(1);
@@ -225,7 +225,7 @@ namespace GameCore
                             events.Add(eo);
                             singleEventList.Add(eo);
                         }
-                        if (DebugPrintEventOut(j)) break;
+                        if (IsEventOutNone(j)) break;
                     }
                 }
                 yield return new WaitForEndOfFrame();
@@ -279,7 +279,7 @@ namespace GameCore
                 GetEvent(ref eo, i);
                 events.Add(eo);
                 singleEventList.Add(eo);
-                if (DebugPrintEventOut(i)) break;
+                if (IsEventOutNone(i)) break;
             }
             yield return null;
         }
@@ -293,7 +293,7 @@ namespace GameCore
                 return false;
         }
 
-        bool DebugPrintEventOut(uint i)
+        bool IsEventOutNone(uint i)
         {
             switch (eo.type)
             {
