@@ -149,13 +149,13 @@ namespace GameCore
 
         private void AddToQueue(int idx, uint eventInType)
         {
-            var inputEventQueue = new InEventObject
+            var inputEvent = new InEventObject
             {
                 idx = idx,
                 type = eventInType
             };
 
-            tapQueue.Enqueue(inputEventQueue);
+            tapQueue.Enqueue(inputEvent);
             TryStartQueue();
         }
 
