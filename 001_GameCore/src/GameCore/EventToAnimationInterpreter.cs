@@ -434,7 +434,7 @@ namespace GameCore
                 {
                     giantTiles.AddRange(fallinfos[i].tilesThatWillFall.FindAll(x => PieceHelper.IsGiant(x.tile.Type)));
 
-                    xOffsets.Add((Vector3)(fallinfos[i].tilesThatWillFall.First(x => PieceHelper.IsGiant(x.tile.Type))).tile.Pos);
+                    xOffsets.Add(fallinfos[i].tilesThatWillFall.First(x => PieceHelper.IsGiant(x.tile.Type)).tile.Pos);
                 }
             }
 
@@ -553,7 +553,7 @@ namespace GameCore
                                 fixer.tilesThatWillFall = tilesAboveThisGiantSingle;    //The tiles that are found above the single.
 
                                 fixer.endIndex = longestGiantFallInfo.endIndex;     //The tiles will be traveling the same distance as the Fall they are attached to.
-                                fixer.startIndex = EngineUtility.PositionToIndex((Vector3)tilesAboveThisGiantSingle[0].tile.Pos, level.width); //Grabbing the position based on the tile that is one space higher.
+                                fixer.startIndex = EngineUtility.PositionToIndex(tilesAboveThisGiantSingle[0].tile.Pos, level.width); //Grabbing the position based on the tile that is one space higher.
 
                                 fallinfos.Add(fixer);   //Dropping a new fall so onto the pile.
 
