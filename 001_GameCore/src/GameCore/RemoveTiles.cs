@@ -65,7 +65,7 @@ namespace GameCore
                         
                         break;
                     case TriggerType.crossrocket:
-                        var rocketCenter1 = removeLists[i].eventsOut.FindAll(x => x.animation_hint == 11);
+                        var rocketCenter1 = removeLists[i].eventsOut.FindAll(x => x.animation_hint == (uint)TriggerType.crossrocket);
                         removes.Add(new CombinePowerPieces{combinedTileEvents = rocketCenter1});
                         for (int j = 0; j < rocketCenter1.Count; j++)
                         {
@@ -79,7 +79,7 @@ namespace GameCore
                         });
                         break;
                     case TriggerType.rocket_bomb:
-                        var rocketCenter2 = removeLists[i].eventsOut.FindAll(x => x.animation_hint == 13);
+                        var rocketCenter2 = removeLists[i].eventsOut.FindAll(x => x.animation_hint == (uint)TriggerType.rocket_bomb);
                         removes.Add(new CombinePowerPieces{combinedTileEvents = rocketCenter2});
                         for (int j = 0; j < rocketCenter2.Count; j++)
                         {
@@ -93,7 +93,7 @@ namespace GameCore
 
                         break;
                     case TriggerType.megabomb:
-                        var megaBombCenter = removeLists[i].eventsOut.FindAll(x => x.animation_hint == 12);
+                        var megaBombCenter = removeLists[i].eventsOut.FindAll(x => x.animation_hint == (uint)TriggerType.megabomb);
                         for (int j = 0; j < megaBombCenter.Count; j++)
                         {
                             if (!PieceHelper.IsPowerPiece((int)megaBombCenter[j].prev_tile_type))
@@ -116,7 +116,7 @@ namespace GameCore
                         });
                         break;
                     case TriggerType.rocket_acorn:
-                        var arrowCenter0 = removeLists[i].eventsOut.FindAll(x => x.animation_hint == 14);
+                        var arrowCenter0 = removeLists[i].eventsOut.FindAll(x => x.animation_hint == (uint)TriggerType.rocket_acorn);
                         removes.Add(new CombinePowerPieces{combinedTileEvents = arrowCenter0, removePowerPieceOnceDone = true});
                         
                         for (int j = 1; j < arrowCenter0.Count; j++)
@@ -147,7 +147,7 @@ namespace GameCore
                         break;
                     
                     case TriggerType.bomb_acorn:
-                        var center = removeLists[i].eventsOut.FindAll(x => x.animation_hint == 15);
+                        var center = removeLists[i].eventsOut.FindAll(x => x.animation_hint == (uint)TriggerType.bomb_acorn);
                         removes.Add(new CombinePowerPieces{combinedTileEvents = center});
                         for (int j = 1; j < center.Count; j++)
                         {
@@ -177,7 +177,7 @@ namespace GameCore
                         break;
                     
                     case TriggerType.acorn_acorn:
-                        var acornAcornCenters = removeLists[i].eventsOut.FindAll(x => x.animation_hint == 16);
+                        var acornAcornCenters = removeLists[i].eventsOut.FindAll(x => x.animation_hint == (uint)TriggerType.acorn_acorn);
                         for (int j = 0; j < acornAcornCenters.Count; j++)
                         {
                             if (!PieceHelper.IsPowerPiece((int)acornAcornCenters[j].prev_tile_type))
