@@ -22,7 +22,7 @@ namespace GameCore
                 List<EventOut> verticalEvents = destroyeds.eventsOut.FindAll((EventOut x) => EngineUtility.IndexIsInSameYCoordinate(idxVer, (int)x.idx, boardView.Board.level.width));
                 if (horizontalEvents.Count > 0)
                 {
-                    CollectedTile arrowHor = boardView.PieceFactory.GetCollectedTile(7);
+                    CollectedTile arrowHor = boardView.PieceFactory.GetCollectedTile((int)TileType.rocket_horizontal);
                     arrowHor.tile.transform.SetParent(boardView.Board.parents[1]);
                     arrowHor.tileCover.transform.SetParent(boardView.Board.parents[2]);
                     arrowHor.Position = EngineUtility.IndexToPosition(idxHor, boardView.Board.level.width);
@@ -31,7 +31,7 @@ namespace GameCore
                 }
                 if (verticalEvents.Count > 0)
                 {
-                    CollectedTile arrowVer = boardView.PieceFactory.GetCollectedTile(8);
+                    CollectedTile arrowVer = boardView.PieceFactory.GetCollectedTile((int)TileType.rocket_vertical);
                     arrowVer.tile.transform.SetParent(boardView.Board.parents[1]);
                     arrowVer.tileCover.transform.SetParent(boardView.Board.parents[2]);
                     arrowVer.Position = EngineUtility.IndexToPosition(idxVer, boardView.Board.level.width);

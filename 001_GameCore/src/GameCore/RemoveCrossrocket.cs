@@ -12,8 +12,8 @@ namespace GameCore
 
         public override IEnumerator DoExecute(IBoardView boardView)
         {
-            CollectedTile arrowHor = boardView.PieceFactory.GetCollectedTile(7);
-            CollectedTile arrowVer = boardView.PieceFactory.GetCollectedTile(8);
+            CollectedTile arrowHor = boardView.PieceFactory.GetCollectedTile((int)TileType.rocket_horizontal);
+            CollectedTile arrowVer = boardView.PieceFactory.GetCollectedTile((int)TileType.rocket_vertical);
             arrowHor.tile.transform.SetParent(boardView.Board.parents[1]);
             arrowHor.tileCover.transform.SetParent(boardView.Board.parents[2]);
             arrowVer.tile.transform.SetParent(boardView.Board.parents[1]);
