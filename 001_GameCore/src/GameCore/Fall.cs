@@ -114,7 +114,7 @@ namespace GameCore
             {
                 try
                 {
-                    if (boardView.Board.level.grid[EngineUtility.Coordinate1DTo2D(boardView.Board.level.width, trueIndex)[1]][EngineUtility.Coordinate1DTo2D(boardView.Board.level.width, trueIndex)[0]].cell == 2 || tileFalls.Exists(tilelist => tilelist.Exists(tile => tile.endIdx == trueIndex)))
+                    if (boardView.Board.level.grid[EngineUtility.Coordinate1DTo2D(boardView.Board.level.width, trueIndex)[1]][EngineUtility.Coordinate1DTo2D(boardView.Board.level.width, trueIndex)[0]].cell == CellType.Empty || tileFalls.Exists(tilelist => tilelist.Exists(tile => tile.endIdx == trueIndex)))
                     {
                         trueIndex -= boardView.Board.level.width;
                     }
@@ -145,7 +145,7 @@ namespace GameCore
                 try
                 {
                     finalIdx = EngineUtility.Coordinate2DTo1D(boardView.Board.level.width, x, Mathf.Abs(_y));
-                    if (boardView.Board.level.grid[Mathf.Abs(_y)][x].cell == 2 || spawnFalls.Exists(tilelist => tilelist.Exists(tile => tile.endIdx == finalIdx)))
+                    if (boardView.Board.level.grid[Mathf.Abs(_y)][x].cell == CellType.Empty || spawnFalls.Exists(tilelist => tilelist.Exists(tile => tile.endIdx == finalIdx)))
                     {
                         _y--;
                     }

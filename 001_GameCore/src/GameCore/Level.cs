@@ -40,7 +40,7 @@ namespace GameCore
                     var piece = new PieceData();
                     if (i == 0)
                     {
-                        piece.cell = 1;
+                        piece.cell = CellType.None;
                     }
                     else if (randomTiles)
                     {
@@ -66,7 +66,7 @@ namespace GameCore
                     PieceData piece = grid[i][j];
                     if (PieceHelper.IsRandom(piece))
                     {
-                        piece.cell = 0;
+                        piece.cell = CellType.Tile;
                         if (selectedColors != null && selectedColors.Count > 0)
                         {
                             piece.tile = (int)selectedColors[UnityEngine.Random.Range(0, selectedColors.Count)];
