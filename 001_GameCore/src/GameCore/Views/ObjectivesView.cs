@@ -305,7 +305,7 @@ namespace GameCore.Views
                                                     {
                                                         for (int l = 0; l < objectives.Length; l++)
                                                         {
-                                                            if (objectives[l].Element == 27)
+                                                            if (objectives[l].Element == (byte)TileType.ghost_color_X)
                                                             {
                                                                 num = l;
                                                             }
@@ -318,8 +318,8 @@ namespace GameCore.Views
                                                            cache.Lookup.GetUISprite((int)data.events[i].eventsOut[k].prev_tile_type), num);
                                                         }
                                                     }
-                                                    else if (data.events[i].eventsOut[k].prev_tile_type >= 49 &&
-                                                        data.events[i].eventsOut[k].prev_tile_type <= 54)
+                                                    else if (data.events[i].eventsOut[k].prev_tile_type >= (uint)TileType.mushroom_color_0 &&
+                                                        data.events[i].eventsOut[k].prev_tile_type <= (uint)TileType.mushroom_color_5)
                                                     {
                                                         for (int l = 0; l < objectives.Length; l++)
                                                         {
