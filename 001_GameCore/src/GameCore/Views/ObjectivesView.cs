@@ -259,7 +259,7 @@ namespace GameCore.Views
                                     for (int j = 0; j < objectives.Length; j++)
                                     {
                                         breakObjectivesLoop = false;
-                                        int num = 0;
+                                        int objectiveIndex = 0;
                                         if (Mathf.Clamp(objectives[j].size - objectives[j].achieved, 0, 999) != 0)
                                         {
                                             switch (objectives[j].type)
@@ -293,13 +293,13 @@ namespace GameCore.Views
                                                         {
                                                             if (objectives[l].Element == (byte)TileType.ghost_color_0)
                                                             {
-                                                                num = l;
+                                                                objectiveIndex = l;
                                                             } 
                                                         }
                                                         CreateFlyTile(ghostFlyTile,
                                                         EngineUtility.IndexToPosition((int)data.events[i].eventsOut[k].idx, data.level.width), //Start Pos
-                                                        ObjectiveImages[num].transform, //Target Pos
-                                                        cache.Lookup.GetUISprite((int)data.events[i].eventsOut[k].prev_tile_type), num);
+                                                        ObjectiveImages[objectiveIndex].transform, //Target Pos
+                                                        cache.Lookup.GetUISprite((int)data.events[i].eventsOut[k].prev_tile_type), objectiveIndex);
                                                     }
                                                     else if ((TileType)data.events[i].eventsOut[k].prev_tile_type == TileType.ghost_color_X)
                                                     {
@@ -307,7 +307,7 @@ namespace GameCore.Views
                                                         {
                                                             if (objectives[l].Element == (byte)TileType.ghost_color_X)
                                                             {
-                                                                num = l;
+                                                                objectiveIndex = l;
                                                             }
                                                         }
                                                         if (data.events[i].eventsOut[k].prev_tile_type == objectives[j].removeFromBoardElements)
@@ -315,7 +315,7 @@ namespace GameCore.Views
                                                             CreateFlyTile(ghostFlyTile,
                                                            EngineUtility.IndexToPosition((int)data.events[i].eventsOut[k].idx, data.level.width), //Start Pos
                                                            ObjectiveImages[j].transform, //Target Pos
-                                                           cache.Lookup.GetUISprite((int)data.events[i].eventsOut[k].prev_tile_type), num);
+                                                           cache.Lookup.GetUISprite((int)data.events[i].eventsOut[k].prev_tile_type), objectiveIndex);
                                                         }
                                                     }
                                                     else if (data.events[i].eventsOut[k].prev_tile_type >= (uint)TileType.mushroom_color_0 &&
@@ -325,13 +325,13 @@ namespace GameCore.Views
                                                         {
                                                             if (objectives[l].Element == (byte)TileType.mushroom)
                                                             {
-                                                                num = l;
+                                                                objectiveIndex = l;
                                                             }
                                                         }
                                                         CreateFlyTile(tempTile,
                                                         EngineUtility.IndexToPosition((int)data.events[i].eventsOut[k].idx, data.level.width), //Start Pos
-                                                        ObjectiveImages[num].transform, //Target Pos
-                                                        cache.Lookup.GetUISprite((int)data.events[i].eventsOut[k].prev_tile_type), num);
+                                                        ObjectiveImages[objectiveIndex].transform, //Target Pos
+                                                        cache.Lookup.GetUISprite((int)data.events[i].eventsOut[k].prev_tile_type), objectiveIndex);
                                                     }
                                                     break;
 
