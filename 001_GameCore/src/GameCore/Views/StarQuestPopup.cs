@@ -193,16 +193,16 @@ namespace GameCore.Views
 		{
 			// Types and counts go out as parallel arrays, so rewards[i] pairs with
 			// rewardsCount[i].
-			Player.playerItems[] _IAPTypes = new Player.playerItems[finalRewards.Count];
-			int[] _goldCollected = new int[finalRewards.Count];
+			Player.playerItems[] _rewardTypes = new Player.playerItems[finalRewards.Count];
+			int[] _rewardCounts = new int[finalRewards.Count];
 
 			for (int i = 0; i < finalRewards.Count; i++)
 			{
-				_IAPTypes[i] = finalRewards[i].giftsType;
-				_goldCollected[i] = finalRewards[i].number;
+				_rewardTypes[i] = finalRewards[i].giftsType;
+				_rewardCounts[i] = finalRewards[i].number;
 			}
 
-			Notifications.Instance.DispatchGameEvent (new GetChestRewards { rewards = _IAPTypes, rewardsCount = _goldCollected });
+			Notifications.Instance.DispatchGameEvent (new GetChestRewards { rewards = _rewardTypes, rewardsCount = _rewardCounts });
 		}
 
 		private void ApplyLivesReward()
