@@ -64,7 +64,7 @@ public class CombinePowerPieces : Reaction {
         var type = FindHighestType(combinedTileEvents);
 
         GameObject.Instantiate(boardView.AnimationData.combineParticles, collectedTile.tile.transform.position, Quaternion.identity);
-        if (type == 9) {
+        if (type == (int)TileType.bomb) {
             GameObject.Instantiate(boardView.AnimationData.combineBombParticles, collectedTile.tile.transform.position, Quaternion.identity);
         }
 
