@@ -54,9 +54,8 @@ public class DebugObjectivesView : MonoBehaviour
             GUILayout.BeginArea(viewRect);
             GUILayout.BeginHorizontal();
 
-            foreach (Objective g in objectives)
+            foreach (Objective goal in objectives)
             {
-                var goal = g;
                 GUILayout.Box(goal.type.ToString() + Environment.NewLine + goal.Element + Environment.NewLine + "goal:" + goal.size + Environment.NewLine + "achieved: " + goal.achieved);
             }
             GUILayout.EndHorizontal();
