@@ -58,7 +58,7 @@ public class BoosterButton : MonoBehaviour {
 				button = GetComponent<Button>();
 				ButtonBGActive.gameObject.SetActive(false);
 				ButtonBuyOverlay.SetActive(false);
-				if(((CommonPlayer)BackendAdapter.Instance.GetPlayer()).inventory[BoosterTypeToItemIDs(BoosterType)] == 0)
+				if(BackendAdapter.Instance.GetPlayer().inventory[BoosterTypeToItemIDs(BoosterType)] == 0)
 				{
 					ButtonBuyOverlay.SetActive(true);
 				}
@@ -141,7 +141,7 @@ public class BoosterButton : MonoBehaviour {
 
 	void SetText()
 	{
-		nrOfBoosters.text = "" + ((CommonPlayer)BackendAdapter.Instance.GetPlayer()).inventory[BoosterTypeToItemIDs(BoosterType)];
+		nrOfBoosters.text = "" + BackendAdapter.Instance.GetPlayer().inventory[BoosterTypeToItemIDs(BoosterType)];
 	}
 
 	void BoardReady(object payload)
@@ -173,7 +173,7 @@ public class BoosterButton : MonoBehaviour {
 		ButtonBGActive.gameObject.SetActive(false);
 		ButtonBGNormal.gameObject.SetActive(true);
 
-		int booster = ((CommonPlayer)BackendAdapter.Instance.GetPlayer()).inventory[BoosterTypeToItemIDs(BoosterType)];
+		int booster = BackendAdapter.Instance.GetPlayer().inventory[BoosterTypeToItemIDs(BoosterType)];
 		nrOfBoosters.text = booster.ToString();
 		if(booster == 0)
 		{
@@ -192,7 +192,7 @@ public class BoosterButton : MonoBehaviour {
 
 		SoundManager.Instance.PlaySound("selectBooster");
 		Player player = BackendAdapter.Instance.GetPlayer();
-		if(((CommonPlayer)player).inventory[BoosterTypeToItemIDs(BoosterType)] == 0 && step == null)
+		if(player.inventory[BoosterTypeToItemIDs(BoosterType)] == 0 && step == null)
 		{
 			PopupUtility.OpenPopup("BuyBoosterPopup", new BuyBoosterVO(){boosterImg = boosterImage.sprite, powerupType = BoosterType});	
 			return;
@@ -203,7 +203,7 @@ public class BoosterButton : MonoBehaviour {
 			ButtonBGNormal.gameObject.SetActive(true);
 			Notifications.Instance.Dispatch("Game input type Changed", EventInType.tap);
 		}
-		else if(((CommonPlayer)player).inventory[BoosterTypeToItemIDs(BoosterType)] > 0 || step != null)
+		else if(player.inventory[BoosterTypeToItemIDs(BoosterType)] > 0 || step != null)
 		{
 			Notifications.Instance.Dispatch("BoosterCancelled");
 			ButtonBGActive.gameObject.SetActive(true);
