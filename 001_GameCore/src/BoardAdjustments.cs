@@ -31,8 +31,8 @@ public class BoardAdjustments : MonoBehaviour
         // 4.5.
         float min_x = 9f / 2f;
         float max_x = 9f / 2f;
-        float min_y = 9f / 2f;
-        float max_y = 9f / 2f;
+        float min_all_x = 9f / 2f;
+        float max_all_x = 9f / 2f;
 
         for (int i = 0; i < cells.Count; i++)
         {
@@ -50,14 +50,14 @@ public class BoardAdjustments : MonoBehaviour
                 }
             }
 
-            var y = (cells[i] as Piece).transform.position.x;
-            if (y < min_y)
+            var cellX = (cells[i] as Piece).transform.position.x;
+            if (cellX < min_all_x)
             {
-                min_y = y;
+                min_all_x = cellX;
             }
-            else if (y > max_y)
+            else if (cellX > max_all_x)
             {
-                max_y = y;
+                max_all_x = cellX;
             }
 
         }
@@ -65,7 +65,7 @@ public class BoardAdjustments : MonoBehaviour
         //set position to center calculated by min and max
         transform.position = new Vector3(min_x + ((max_x - min_x) / 2f), transform.position.y, transform.position.z);
 
-        var boardWidth = max_y - min_y + TILE_SIZE;
+        var boardWidth = max_all_x - min_all_x + TILE_SIZE;
         // Half the extent times height over width is the half-height that fits that extent across
         // the screen width, plus a 0.5 margin. Example: an extent of 9 on a 1080×1920 screen gives
         // 4.5 × 1.78 + 0.5 ≈ 8.5.
