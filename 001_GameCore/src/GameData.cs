@@ -49,11 +49,11 @@ public class GameData : AssetDependencyWithAsset<ChapterAsset>
     {
         yield return base.OnAssetBundleLoaded();
 
-        levelContainer.Set((ChapterAsset) asset);
-        MainBackground = ((ChapterAsset) asset).MenuBackground;
-        GameBackground = ((ChapterAsset) asset).GameBackground;
-        PopupImage = ((ChapterAsset) asset).PopupImage;
-        activeChapter = (ChapterAsset) asset;
+        levelContainer.Set(asset);
+        MainBackground = asset.MenuBackground;
+        GameBackground = asset.GameBackground;
+        PopupImage = asset.PopupImage;
+        activeChapter = asset;
 
         Notifications.Instance.Dispatch("chapter set", this);
 
