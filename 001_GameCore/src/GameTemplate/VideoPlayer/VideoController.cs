@@ -77,7 +77,7 @@ namespace GameTemplate.VideoPlayer
 			seekPoint = Mathf.Clamp01(seekPoint);
 			// Example: a video of 3000 frames at seek point 0.5 goes to frame 1500. Values outside
 			// 0 to 1 are clamped first.
-			videoPlayer.frame = (long)(Mathf.FloorToInt(videoPlayer.frameCount * seekPoint));
+			videoPlayer.frame = Mathf.FloorToInt(videoPlayer.frameCount * seekPoint);
 		}
 
 		public void OnSliderValueChanged(float value)
