@@ -98,7 +98,7 @@ public class LivesCounterController : MonoBehaviour
 
         if (t.TotalDays >= 365)
         {
-            result = $"{((int)(t.Days / 365)):0}y";
+            result = $"{t.Days / 365:0}y";
         }
         else if (t.TotalDays >= 1)
         {
