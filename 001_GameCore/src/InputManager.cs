@@ -12,8 +12,8 @@ public class InputManager : Singleton<InputManager>
 	[SerializeField] private bool Use2D = true;
 	[SerializeField] private bool Use3D = true;
 	[SerializeField] private InputListenerSet listeners;
-	private RaycastHit2D[] raycastHits2D = new RaycastHit2D[10];
-	private RaycastHit[] raycastHits3D = new RaycastHit[10];
+	private RaycastHit2D[] raycastHits2D = new RaycastHit2D[RAYCASTHIT_SIZE];
+	private RaycastHit[] raycastHits3D = new RaycastHit[RAYCASTHIT_SIZE];
 	private const int RAYCASTHIT_SIZE = 10;
 	private List<RaycastResult> raycastHitsUI = new List<RaycastResult>(RAYCASTHIT_SIZE);
 	private bool isOverUI;
