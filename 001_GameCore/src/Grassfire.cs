@@ -16,7 +16,7 @@ public static class Grassfire
         {
             if (pieceList[i] != null 
                 && burneds[i] == 0 
-                && cellList[i].Type == 0 
+                && cellList[i].Type == CellType.Tile 
                 && pieceList[i].Type != (int)TileType.empty)
             {
                 Blob blob = null;
