@@ -57,10 +57,10 @@ public class LevelContainer : MonoBehaviour
         {
             return false;
         }
-        var used = levelIndex % chapterSize;
+        var indexInChapter = levelIndex % chapterSize;
         for (var i = 0; i < this.tutorials.Count; ++i)
         {
-            if (tutorials[i].levelIndex == used)
+            if (tutorials[i].levelIndex == indexInChapter)
             {
                 data = tutorials[i].tutorial;
                 return true;
