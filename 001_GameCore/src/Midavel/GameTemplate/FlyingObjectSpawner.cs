@@ -78,9 +78,9 @@ namespace Midavel.GameTemplate
             this.maxObjects = maxObjects;
         }
 
-        public void SetOrigin(Transform target)
+        public void SetOrigin(Transform origin)
         {
-            this.origin = target;
+            this.origin = origin;
         }
 
         /// <summary>
