@@ -29,8 +29,8 @@ public class PlaceUIElementAtWorldPosition : MonoBehaviour
          rectTransform = GetComponent<RectTransform>();
         uiOffset = new Vector2(canvas.GetComponent<RectTransform>().sizeDelta.x / 2f, canvas.GetComponent<RectTransform>().sizeDelta.y / 2f);
 
-        var screenPoint = (Vector2)Camera.main.WorldToViewportPoint(objectTransformPosition);
-        var proportionalPosition = new Vector2(screenPoint.x * canvas.GetComponent<RectTransform>().sizeDelta.x, screenPoint.y * canvas.GetComponent<RectTransform>().sizeDelta.y);
+        var viewportPoint = (Vector2)Camera.main.WorldToViewportPoint(objectTransformPosition);
+        var proportionalPosition = new Vector2(viewportPoint.x * canvas.GetComponent<RectTransform>().sizeDelta.x, viewportPoint.y * canvas.GetComponent<RectTransform>().sizeDelta.y);
         rectTransform.localPosition = proportionalPosition - uiOffset;
     }
     #endregion PUBLIC_METHODS
