@@ -40,9 +40,9 @@ public class PowerPieceNeighborHighlight : MonoBehaviour
   {
     if (payload is GameCore.VerificationBoard.CompleteEventData)
     {
-      var Payload = payload as GameCore.VerificationBoard.CompleteEventData;
+      var eventData = payload as GameCore.VerificationBoard.CompleteEventData;
 
-      this.Updates(Payload.board.tiles);
+      this.Updates(eventData.board.tiles);
     }
   }
   
