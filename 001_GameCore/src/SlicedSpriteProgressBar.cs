@@ -33,8 +33,7 @@ public class SlicedSpriteProgressBar : MonoBehaviour, ILoadProgressDisplay
         if (progressBar != null)
         {
             // fixed size sprite
-            var size = progressBar.anchorMax.With(x: progress);
-            progressBar.anchorMax = size;
+            progressBar.anchorMax = progressBar.anchorMax.With(x: progress);
         }
     }
 }
