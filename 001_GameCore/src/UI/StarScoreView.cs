@@ -106,10 +106,8 @@ namespace UI
             while (time < duration)
             {
                 time += Time.deltaTime;
-                var value = Vector2.Lerp(startPos, newPos, (time / duration));
-                var value2 = Vector2.Lerp(startSize, newSize, (time / duration));
-                BarFill.anchoredPosition = value;
-                BarFill.sizeDelta = value2;
+                BarFill.anchoredPosition = Vector2.Lerp(startPos, newPos, (time / duration));
+                BarFill.sizeDelta = Vector2.Lerp(startSize, newSize, (time / duration));
                 yield return new WaitForEndOfFrame();
             }
 
