@@ -54,7 +54,7 @@ namespace UI
                     // Positions are fractions of the last score, clamped to 0..1. Example: scores
                     // {1000, 2500, 5000} on a 300-wide bar place the stars 60, 150 and 300 right
                     // of the bar's position.
-                    float newPosX = Mathf.Clamp((float)starScores[i] / (float)starScores.Last(), 0f, 1f) * barWidth;
+                    float newPosX = Mathf.Clamp((float)starScores[i] / starScores.Last(), 0f, 1f) * barWidth;
                     Vector3 newPos = new Vector3(BarTransform.position.x + newPosX, BarTransform.position.y);
                     starViews[i].Reset(newPos);
                 }
@@ -80,7 +80,7 @@ namespace UI
                 // Width is the clamped fraction of the last goal times the parent's width, but at
                 // least 42, and x is half the width. Example: on a 300-wide parent, a score of
                 // 2500 of 5000 gives size 150 and x 75; a score of 100 gives 42 and 21.
-                float amount = Mathf.Clamp01((float)this.score / (float)starScores.Last());
+                float amount = Mathf.Clamp01((float)this.score / starScores.Last());
                 float size = Mathf.Max((BarFill.parent as RectTransform).rect.width * amount, START_SIZE.x);
                 float newX = Mathf.Max(size / 2f, START_POS.x);
 
