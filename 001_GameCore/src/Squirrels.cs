@@ -150,7 +150,7 @@ public class Squirrels : MonoBehaviour
 		{
 			for (int j = 0; j < spawns[i].eventsOut.Count; j++)
 			{
-				if(spawns[i].eventsOut[j].tile_type >= 7 && spawns[i].eventsOut[j].tile_type <= 15)
+				if(spawns[i].eventsOut[j].tile_type >= (int)TileType.rocket_horizontal && spawns[i].eventsOut[j].tile_type <= (int)TileType.acorn_color_5)
 				{
 					return "Reaction_Good";
 				}
