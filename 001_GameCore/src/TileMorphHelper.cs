@@ -575,7 +575,7 @@ public static class TileMorphHelper
                 coll.Add(new MorphSingle()
                 {
                     ev = collection[j].eventsOut[i],
-                    moreParticles = overrideShouldWait,
+                    shouldWait = overrideShouldWait,
                     otherParticles = particles,
                 });
             }
@@ -596,7 +596,7 @@ public static class TileMorphHelper
             coll.Add(new MorphSingle()
             {
                 ev = collection.eventsOut[i],
-                moreParticles = overrideShouldWait,
+                shouldWait = overrideShouldWait,
                 otherParticles = overrideParticles,
             });
         }
@@ -616,7 +616,7 @@ public static class TileMorphHelper
             coll.Add(new MorphSingle()
             {
                 ev = collection[i],
-                moreParticles = overrideShouldWait,
+                shouldWait = overrideShouldWait,
                 otherParticles = overrideParticles,
             });
         }

@@ -10,7 +10,7 @@ namespace GameCore
     {
         public EventOut ev;
 
-        public bool? moreParticles;
+        public bool? shouldWait;
         public GameObject otherParticles;
 
         private CollectedTile tile;
@@ -32,7 +32,7 @@ namespace GameCore
             {
                 isRemove = true;
             }
-            if (moreParticles == null)
+            if (shouldWait == null)
             {
                 if (info.shouldWait)
                 {
@@ -43,7 +43,7 @@ namespace GameCore
                     Singleton<CoroutineRunner>.Instance.StartCoroutine(ChangeTile(tile, ev, boardView));
                 }
             }
-            else if ((bool)moreParticles)
+            else if ((bool)shouldWait)
             {
                 yield return ChangeTile(tile, ev, boardView);
             }

@@ -265,7 +265,7 @@ namespace GameCore
             GameObject particles = MonoBehaviour.Instantiate(boardView.AnimationData.arrowParticlesOnHit);
             particles.transform.position = EngineUtility.IndexToPosition((int)ev.idx, boardView.Board.level.width);
             
-            yield return new MorphSingle() {ev = ev, moreParticles = true}.DoExecute(boardView);
+            yield return new MorphSingle() {ev = ev, shouldWait = true}.DoExecute(boardView);
 
             yield return new WaitForSeconds(1);
             MonoBehaviour.Destroy(particles);

@@ -126,7 +126,7 @@ namespace GameCore
                         var morphListArrow = new List<MorphSingle>();
                         for (int j = 1; j < removeLists[i].eventsOut.Count; j++)
                         {
-                            var newEvent = new MorphSingle{ev = removeLists[i].eventsOut[j], moreParticles = true};
+                            var newEvent = new MorphSingle{ev = removeLists[i].eventsOut[j], shouldWait = true};
                             morphListArrow.Add(newEvent);
                         }
                         removes.Add(new RemoveAcorn
@@ -156,7 +156,7 @@ namespace GameCore
                         var morphList = new List<MorphSingle>();
                         for (int j = 1; j < removeLists[i].eventsOut.Count; j++)
                         {
-                            var newEvent = new MorphSingle{ev = removeLists[i].eventsOut[j], moreParticles = true};
+                            var newEvent = new MorphSingle{ev = removeLists[i].eventsOut[j], shouldWait = true};
                             morphList.Add(newEvent);
                         }
                         removes.Add(new RemoveAcorn

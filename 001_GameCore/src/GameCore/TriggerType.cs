@@ -1,6 +1,6 @@
 namespace GameCore
 {
-    // EventOut.animation_hint; the same numbers are in 001_GameCore/native/blast_engine.c (RemoveTiles tests 11-16 by number).
+    // EventOut.animation_hint; the same numbers are in 001_GameCore/native/blast_engine.c.
     public enum TriggerType
     {
         internal_logic,
